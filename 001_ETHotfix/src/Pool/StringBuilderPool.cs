@@ -1,0 +1,31 @@
+namespace ETHotfix.Pool
+{
+    using System.Text;
+
+    public static class StringBuilderPool
+    {
+        /// <summary>
+        /// Comes from the shared default pool, already emptied.
+        /// </summary>
+        public static StringBuilder Allocate()
+        {
+            ObjectPool<StringBuilder> objPool = SharedPools.Default<StringBuilder>();
+
+            return objPool.AllocateAndClear();
+        }
+
+        public static void Free(StringBuilder builder)
+        {
+            ObjectPool<StringBuilder> objPool = SharedPools.Default<StringBuilder>();
+            objPool.ClearAndFree(builder);
+        }
+
+        public static string ReturnAndFree(StringBuilder builder)
+        {
+            // The builder goes to ForgetTrackedObject rather than Free, so it is not put back into
+            // the pool here. Its text is read after that call.
+            SharedPools.Default<StringBuilder>().ForgetTrackedObject(builder, null);
+            return builder.ToString();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace ETModel
+{
+    /// <summary>
+    /// Marker for fields and properties; it carries no data at all.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class InjectUnityAttribute : Attribute
+    {
+        public InjectUnityAttribute() { }
+    }
+}
