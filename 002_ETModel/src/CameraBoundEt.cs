@@ -1,6 +1,4 @@
-using AD.BaseUtil;
 using ETModel;
-using RotaryHeart.Lib.SerializableDictionary;
 using System.Linq;
 using UnityEngine;
 
@@ -25,7 +23,7 @@ namespace ETModel
 			AddNewCol(80, 80);
 			Game.UnitComponent.GetEntity<MainCameraEt>().SetBoudingShape(pCol);
 			// The bound resets to the default 80 × 80 shape before each game ends.
-			Game.DelegateComponent.SubAcion(InstanceId, RemoveAllCol, nameof(GameProcessComponent.OnBeforeGameEnd));
+			Game.DelegateComponent.SubAcion(InstanceId, RemoveAllCol, EventIdType.OnBeforeGameEnd);
 		}
 		public override void Dispose()
 		{

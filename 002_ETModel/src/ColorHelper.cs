@@ -67,7 +67,7 @@ namespace ETModel
         /// <summary>
         /// 线性空间
         /// </summary>
-        public static Color GetHdr(Color origin, float hdrIntensity)
+        public static Color GetHdr(this Color origin, float hdrIntensity)
         {
             hdrIntensity = Mathf.Pow(hdrIntensity, 2);
             var c = origin * hdrIntensity;

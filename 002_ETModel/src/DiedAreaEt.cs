@@ -1,6 +1,4 @@
-using AD.BaseUtil;
 using ETModel;
-using RotaryHeart.Lib.SerializableDictionary;
 using System;
 using System.Linq;
 using UnityEngine;

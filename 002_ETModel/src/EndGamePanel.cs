@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using UniRx;
 using UniRx.Async;
-using UniRx.Async.Triggers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

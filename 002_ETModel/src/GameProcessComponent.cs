@@ -98,7 +98,7 @@ namespace ETModel
             await uiComponent.Create<PlayerDataPanel>(EWindowLayer.Top);
             await uiComponent.Create<LevelDataPanel>(EWindowLayer.Top);
             await uiComponent.Create<InputPanel>(EWindowLayer.Low);
-            Game.DelegateComponent.FireAction(EDelegateKey.OnGameStart);
+            Game.DelegateComponent.FireAction(EventIdType.OnGameStart);
             // The state becomes Game only after the HUD is created and OnGameStart has fired.
             gameProcess = EGameProcess.Game;
             Log.DebugRed(" EGameProcess.Game");
@@ -136,7 +136,7 @@ namespace ETModel
             }
 
 
-            Game.DelegateComponent.FireAction(EDelegateKey.OnGotoMenu);
+            Game.DelegateComponent.FireAction(EventIdType.OnGotoMenu);
             Log.DebugRed(" EGameProcess.MainMenu");
         }
 
@@ -158,7 +158,7 @@ namespace ETModel
 
             if (isWin)
             {
-                Game.DelegateComponent.FireAction(EDelegateKey.OnGameWin);
+                Game.DelegateComponent.FireAction(EventIdType.OnGameWin);
                 if (Game.Scene.GetComponent<FaceBookComponent>(out var fb))
                 {
                     pl.LogLevelStatsEvent(EGameEnd.胜利);
@@ -222,7 +222,7 @@ namespace ETModel
         public async UniTask GameEnd(bool gotoMenu = true)
         {
             Time.timeScale = 1;
-            Game.DelegateComponent.FireAction(EDelegateKey.OnBeforeGameEnd);
+            Game.DelegateComponent.FireAction(EventIdType.OnBeforeGameEnd);
             //隐藏ui界面
             UIComponent uicomp = Game.Scene.GetComponent<UIComponent>();
             await uicomp.Remove<BackPanel>();

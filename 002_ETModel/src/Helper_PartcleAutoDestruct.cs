@@ -1,7 +1,4 @@
-using AD.BaseUtil;
 using ETModel;
-using Lean.Touch;
-using RotaryHeart.Lib.SerializableDictionary;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

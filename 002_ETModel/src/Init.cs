@@ -93,7 +93,7 @@ namespace ETModel
             CameraBoundEt cameraBoundEt = ComponentFactory.CreateWithParent<CameraBoundEt>(unitComponent);
             unitComponent.AddEntity(cameraBoundEt);
 
-            Game.Scene.AddComponent<LocalSaveComponent>();
+            Game.SaveComponent = Game.Scene.AddComponent<LocalSaveComponent>();
             Game.Scene.AddComponent<CooldownCounterComponent>();
 
             PlayerEt playerEt = ComponentFactory.CreateWithParent<PlayerEt>(unitComponent);

@@ -1,15 +1,12 @@
 using Cinemachine;
 using ETModel.ExtesionMethod;
-using QuickEngine.Extensions;
 using System;
 using System.Collections.Generic;
 using UniRx;
 using UniRx.Async;
-using UniRx.Async.Triggers;
 using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace ETModel
@@ -160,7 +157,7 @@ namespace ETModel
                                         // bAnyWeaponTouched.
                                         OnPointerUp(x);
 
-                                        Game.DelegateComponent.Fire(true, delegateType: "OnInputPointerDown");
+                                        Game.DelegateComponent.Fire(true, extraKey: "OnInputPointerDown");
                                     }
                                 }).AddTo(this.inputImg.gameObject);
 
@@ -202,7 +199,7 @@ namespace ETModel
 
             // The same InputBuffer is reused and reset right after Fire. Listeners must read it
             // during the call and not keep it.
-            Game.DelegateComponent.Fire(_inputDt, delegateType: "OnChange");
+            Game.DelegateComponent.Fire(_inputDt, extraKey: "OnChange");
             _inputDt.isClicked = false;
             _inputDt.millionSec = 0;
             dataPanel.OnPointerUp(pData);

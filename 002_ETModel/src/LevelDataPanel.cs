@@ -258,6 +258,24 @@ namespace ETModel
         }
         public void PlayAddEnergyAnim(int amount)
         {
+            // Shows the gain as "+N" on the fill, then fades it out over a second.
+            if (!this.mAddComboText)
+            {
+                return;
+            }
+            var text = this.mAddComboText;
+            this._colorTween?.Kill();
+            text.text = $"+{amount}";
+            // The fade stops touching the text once the panel's objects are gone.
+            this._colorTween = DOTween.To(() => 1f, a =>
+            {
+                if (text)
+                {
+                    var color = text.color;
+                    color.a = a;
+                    text.color = color;
+                }
+            }, 0f, 1f);
         }
         private void OnBackBtn()
         {

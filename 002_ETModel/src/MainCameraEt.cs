@@ -1,4 +1,3 @@
-using AD.BaseUtil;
 using Cinemachine;
 using DG.Tweening;
 using System;
@@ -38,6 +37,26 @@ namespace ETModel
 			_tween2?.Kill();
 			_tween2 = null;
 			base.Dispose();
+		}
+
+		/// <summary>
+		/// Adopts the instantiated camera object. The virtual camera (with its confiner) may sit
+		/// on a child; the post-process volume is injected from the descendant named after its
+		/// field. The virtual camera follows camTarget from now on.
+		/// </summary>
+		private void Awake(GameObject go, Transform camTarget)
+		{
+			SetHierachyGo(go);
+			camera = go.GetComponentInChildren<Camera>(true);
+			_cmVcam1 = go.GetComponentInChildren<CinemachineVirtualCamera>(true);
+			_confiner = _cmVcam1.GetComponent<CinemachineConfiner>();
+			InjectHelper.Inject(this, go.transform);
+			_cmVcam1.Follow = camTarget;
+			frameQ = new Queue<int>(8);
+			Game.DelegateComponent.Sub<CameraOffsetData>(InstanceId, jf, EventIdType.OnValueChange);
+			Game.DelegateComponent.SubAcion(InstanceId, OnGameStart, EventIdType.OnGameStart);
+			Game.DelegateComponent.SubAcion(InstanceId, OnGotoMenu, EventIdType.OnGotoMenu);
+			Game.DelegateComponent.SubAcion(InstanceId, OnBeforeWinOrLose, EventIdType.OnBeforeWinOrLose);
 		}
 
 		private int time0 = -300;

@@ -49,7 +49,7 @@ namespace ETModel
             }
 
             // The reference is rebuilt on every Awake; the table name is the enum member name,
-            // e.g. Common gives "Common".
+            // e.g. StaticString gives "StaticString".
             StringReference = new LocalizedStringReference();
 
             StringReference.TableName = helperType.ToString();
@@ -59,7 +59,7 @@ namespace ETModel
                 Text text = GetComponent<Text>();
                 if (text)
                 {
-                    // The font always comes from runtimeOne, even when helperType is Common.
+                    // The font always comes from runtimeOne, even when helperType is StaticString.
                     text.font = LocalEditorHelper.runtimeOne.font;
                 }
                 else
@@ -85,7 +85,7 @@ namespace ETModel
                 // Any other helperType value leaves KeyId unset.
                 switch (helperType)
                 {
-                    case LocalEditorHelperType.Common:
+                    case LocalEditorHelperType.StaticString:
                         StringReference.KeyId = LocalEditorHelper.staticOne.GetByExcelKey(key.ToLower());
                         break;
 
@@ -99,7 +99,7 @@ namespace ETModel
             {
                 switch (helperType)
                 {
-                    case LocalEditorHelperType.Common:
+                    case LocalEditorHelperType.StaticString:
                         StringReference.KeyId = LocalEditorHelper.staticOne.GetByExcelId(idInExcel);
                         break;
 

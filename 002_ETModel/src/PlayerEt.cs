@@ -46,9 +46,9 @@ namespace ETModel
 			Log.TestBlue(playerDt.ToString());
 
 			Game.DelegateComponent.Sub<InputBuffer>(InstanceId, PlayerDataChange, "OnChange");
-			Game.DelegateComponent.SubAcion(InstanceId,OnGameStart, nameof(GameProcessComponent.OnGameStart));
-			Game.DelegateComponent.SubAcion(InstanceId, OnGotoMenu, nameof(GameProcessComponent.OnGotoMenu));
-            Game.DelegateComponent.SubAcion(InstanceId, OnAppQuit, nameof(GameProcessComponent.OnAppQuit));
+			Game.DelegateComponent.SubAcion(InstanceId,OnGameStart, EventIdType.OnGameStart);
+			Game.DelegateComponent.SubAcion(InstanceId, OnGotoMenu, EventIdType.OnGotoMenu);
+            Game.DelegateComponent.SubAcion(InstanceId, OnAppQuit, EventIdType.OnAppQuit);
         }
 
         void OnAppQuit()

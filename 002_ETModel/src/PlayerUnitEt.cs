@@ -321,7 +321,7 @@ namespace ETModel
         /// changes. A hit records the time. A star hit within the last second spares the combo
         /// once. Over 1.2 s with no hit resets the combo. Anything else only records the time.
         /// </summary>
-        public void OnWeaponBack(bool ishited, bool hitstar = false)
+        public void OnWeaponBack(bool ishited = true, bool hitstar = false)
         {
             var timeOffset = Time.realtimeSinceStartup - lastHitTime;
             if (hitstar)
@@ -367,7 +367,7 @@ namespace ETModel
 
         }
 
-        public async ETVoid OnWeaponHitProp(bool isFar)
+        public async ETVoid OnWeaponHitProp(bool isFar = false)
         {
             if (!this)
             {
@@ -461,7 +461,7 @@ namespace ETModel
         /// unlocked between the second and third fire phases, so a new tap can start during the
         /// third.
         /// </summary>
-        public async ETTask OnFirehited(bool ishited)
+        public async ETTask OnFirehited(bool ishited = true)
         {
             ChangeWeapon(ishited, data.gravityScale);
             for (int i = 0; i < weaponEtList.Count; i++)

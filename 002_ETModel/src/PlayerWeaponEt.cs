@@ -62,7 +62,7 @@ namespace ETModel
             SetHierachyGo(go);
             // The save key is the weapon index as a string. OnGameEnd and OnAppQuit write back
             // under the same key.
-            unitData = Game.SaveComponent.LoadData<WeaponUnitData>(index.ToString());
+            unitData = Game.SaveComponent.LoadData<WeaponUnitData>(index.ToString(), true);
             PlayerWeaponViewComponent viewComponent = this.AddComponent<PlayerWeaponViewComponent>();
             // The view is woken before it receives the loaded data.
             viewComponent.OnAwake();
@@ -308,7 +308,7 @@ namespace ETModel
             }
         }
 
-        public void SetGravityScale(float scale, RigidbodyType2D type2D)
+        public void SetGravityScale(float scale, RigidbodyType2D type2D = RigidbodyType2D.Dynamic)
         {
             rb.bodyType = type2D;
             switch (type2D)

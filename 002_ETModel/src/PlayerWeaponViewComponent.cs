@@ -52,7 +52,7 @@ namespace ETModel
         /// quick hit. The text and animation change only after the localized string has been
         /// loaded.
         /// </summary>
-        public async ETVoid ShowComboInfo(int comboCount, int score, bool isQuick, bool isfar, bool hitStars)
+        public async ETVoid ShowComboInfo(int comboCount, int score, bool isQuick, bool isfar, bool hitStars = false)
         {
             if (isfar)
             {

@@ -8,7 +8,6 @@ using UniRx.Async;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
-using UnityEngine.Serialization;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
 
@@ -395,7 +394,7 @@ namespace ETModel
                     var vector0 = new Vector3(UnityEngine.Random.Range(-38f, 38f),
                         modifyCoordY, 250);
                     var star = await Game.AAComponent
-                        .Instantiate("Item_Star", vector0).ToEtTask();
+                        .Instantiate("Item_Star", vector0, Quaternion.identity).ToEtTask();
                     starSet.Add(star.GetComponent<Stars>());
                 }
                 // The count is read 10 frames later. It reflects propPSet at that moment, after
@@ -765,7 +764,20 @@ namespace ETModel
         /// <param name="prop"></param>
         private async ETVoid AddNewLineToList(PropPBase prop)
         {
-
+            // The "LinkLine" sprite hangs under this component's object; Update lays it out
+            // between the last two collected props.
+            var line = await Game.AAComponent.Instantiate("LinkLine", GameObject.transform).ToEtTask();
+            if (!line)
+            {
+                return;
+            }
+            // A round that ended while the line loaded gets no line.
+            if (!canDrawLink)
+            {
+                Game.Destroy(line);
+                return;
+            }
+            lineList.AddLast(line.GetComponent<SpriteRenderer>());
         }
 
         private void UpdateLineListPosition()
@@ -940,7 +952,7 @@ namespace ETModel
                 }
     
                 var newPos = lastPos + newPosOffset;
-                Game.AAComponent.Instantiate("Assets/Prefabs/Prop/Test.prefab",newPos).Completed+=x =>
+                Game.AAComponent.Instantiate("Assets/Prefabs/Prop/Test.prefab",newPos, Quaternion.identity).Completed+=x =>
                 {
                     propPSet.Add(x.Result.gameObject.GetComponent<PropP>());
                 }; 

@@ -1,4 +1,3 @@
-using RotaryHeart.Lib.SerializableDictionary;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

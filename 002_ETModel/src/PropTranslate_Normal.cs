@@ -1,4 +1,3 @@
-using RotaryHeart.Lib.SerializableDictionary;
 using UnityEngine;
 
 namespace ETModel

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using RotaryHeart.Lib.SerializableDictionary;
 using Sirenix.OdinInspector;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ETModel
 {
-    public class RandomHelper
+    public static class RandomHelper
     {
         private static readonly System.Random random = new System.Random();
 
@@ -12,7 +12,7 @@ namespace ETModel
         /// A weight that is still negative after adding add counts as 0. For example, weights 1 and
         /// 3 pick the first item one time in four.
         /// </summary>
-        public static T WeightRandom<T>(T[] items,Func<T,int> weightSelector,int add = 0)
+        public static T WeightRandom<T>(this T[] items,Func<T,int> weightSelector,int add = 0)
         {
             var sumWeight = 0;
             foreach (var item in items)

@@ -102,7 +102,7 @@ namespace ETModel
                 {
                     player.OnWeaponBack(true, true);
                     var weapon = player.weaponEtList[1 - player.curIndex];
-                    weapon?.GetComponent<PlayerWeaponViewComponent>()?.ShowComboInfo(0, 0,  false,  false).Coroutine();
+                    weapon?.GetComponent<PlayerWeaponViewComponent>()?.ShowComboInfo(0, 0,  false,  false, true).Coroutine();
                 }
                 // Destruction waits so the second particle system can play; AddTo disposes the
                 // timer if the star is destroyed first.

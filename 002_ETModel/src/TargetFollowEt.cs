@@ -1,7 +1,6 @@
 using DG.Tweening;
 using ETModel;
 using ETModel.ExtesionMethod;
-using ETModel.UI;
 using System;
 using UniRx;
 using UnityEngine;

@@ -26,6 +26,20 @@ namespace ETModel
         }
 
         /// <summary>
+        /// Awaits a handle that may be absent (LocalizationComponent.InitializationOperation). No
+        /// handle means nothing to wait for, so the task is already complete.
+        /// </summary>
+        public static UniTask ToUniTask<T>(this AsyncOperationHandle<T>? handle)
+        {
+            if (handle == null)
+            {
+                return default(UniTask);
+            }
+
+            return ((IEnumerator)handle.Value).ToUniTask();
+        }
+
+        /// <summary>
         /// The task is completed from Completed with the handle's Result. The handle is not
         /// released here, so the caller still owns it and must release it.
         /// </summary>

@@ -1,4 +1,5 @@
 using ETModel;
+using ETModel.Common;
 
 namespace ETHotfix.Common
 {

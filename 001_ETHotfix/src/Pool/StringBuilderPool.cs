@@ -1,3 +1,5 @@
+using ETModel.Pool;
+
 namespace ETHotfix.Pool
 {
     using System.Text;

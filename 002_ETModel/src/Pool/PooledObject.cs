@@ -1,4 +1,4 @@
-namespace ETHotfix.Pool
+namespace ETModel.Pool
 {
     using System;
     using System.Collections.Generic;

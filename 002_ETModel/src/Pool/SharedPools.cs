@@ -1,0 +1,18 @@
+namespace ETModel.Pool
+{
+    /// <summary>
+    /// One shared pool per type, made on first use.
+    /// </summary>
+    public static class SharedPools
+    {
+        public static ObjectPool<T> Default<T>() where T : class, new()
+        {
+            return DefaultPool<T>.Instance;
+        }
+
+        private static class DefaultPool<T> where T : class, new()
+        {
+            public static readonly ObjectPool<T> Instance = new ObjectPool<T>(() => new T(), 20);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ETModel
+{
+    /// <summary>
+    /// Added to the scene by Init; nothing calls it.
+    /// </summary>
+    public class TimerComponent : EtComponent
+    {
+    }
+}

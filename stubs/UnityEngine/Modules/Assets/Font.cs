@@ -1,0 +1,11 @@
+// Stand-in for Unity's Font (UnityEngine): a font asset, known by its name only.
+namespace UnityEngine
+{
+    public class Font : Object
+    {
+        public Font(string name)
+        {
+            this.name = name;
+        }
+    }
+}

@@ -1,0 +1,165 @@
+// Stand-in for Unity's Physics2D and RaycastHit2D (UnityEngine): world gravity, Linecast against
+// the enabled colliders, and, since contacts are not detected here, DeliverCollision and
+// DeliverTrigger for the host and the tests to report a contact the way Unity's physics would:
+// OnCollisionEnter2D(Collision2D) / OnTriggerEnter2D(Collider2D) sent to both objects, each
+// seeing the other.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct RaycastHit2D
+    {
+        internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float fraction, float distance)
+        {
+            this.collider = collider;
+            this.point = point;
+            this.normal = normal;
+            this.fraction = fraction;
+            this.distance = distance;
+        }
+
+        // Null when nothing was hit.
+        public Collider2D collider { get; }
+
+        public Vector2 point { get; }
+
+        public Vector2 normal { get; }
+
+        // How far along the cast the hit is, 0 to 1.
+        public float fraction { get; }
+
+        public float distance { get; }
+
+        public Transform transform
+        {
+            get { return collider != null ? collider.transform : null; }
+        }
+
+        public Rigidbody2D rigidbody
+        {
+            get { return collider != null ? collider.attachedRigidbody : null; }
+        }
+
+        public static implicit operator bool(RaycastHit2D hit)
+        {
+            return hit.collider != null;
+        }
+    }
+
+    public static class Physics2D
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+
+        private static readonly Vector2 DefaultGravity = new Vector2(0, -9.81f);
+
+        static Physics2D()
+        {
+            Engine.OnReset += () => gravity = DefaultGravity;
+        }
+
+        public static Vector2 gravity { get; set; } = DefaultGravity;
+
+        // The nearest hit of the segment on an enabled collider of an active object whose layer
+        // is in layerMask (triggers included; a start inside a collider hits it at the start, as
+        // Unity's default query settings do). Colliders of unsimulated bodies are not there.
+        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit2D best = default;
+            float length = (end - start).magnitude;
+            foreach (Collider2D collider in Physics2DWorld.ActiveColliders())
+            {
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0)
+                {
+                    continue;
+                }
+                if (!collider.Intersect(start, end, out float fraction, out Vector2 normal))
+                {
+                    continue;
+                }
+                if (!best || fraction < best.fraction)
+                {
+                    best = new RaycastHit2D(collider, start + (end - start) * fraction, normal, fraction, fraction * length);
+                }
+            }
+            return best;
+        }
+
+        // a and b collided at point: each is sent OnCollisionEnter2D with a Collision2D about
+        // the other (whose collider is the other object's own first enabled collider, else its
+        // children's first). The overload with colliders names them exactly.
+        public static void DeliverCollision(GameObject a, GameObject b, Vector2 point)
+        {
+            Collider2D ca = PickCollider(a);
+            Collider2D cb = PickCollider(b);
+            Send(a, ca, "OnCollisionEnter2D", new Collision2D(b, cb, ca, point));
+            Send(b, cb, "OnCollisionEnter2D", new Collision2D(a, ca, cb, point));
+        }
+
+        public static void DeliverCollision(Collider2D a, Collider2D b, Vector2 point)
+        {
+            Send(a.gameObject, a, "OnCollisionEnter2D", new Collision2D(b.gameObject, b, a, point));
+            Send(b.gameObject, b, "OnCollisionEnter2D", new Collision2D(a.gameObject, a, b, point));
+        }
+
+        // a and b started to overlap with a trigger between them: each is sent OnTriggerEnter2D
+        // with the other's collider, picked as for DeliverCollision.
+        public static void DeliverTrigger(GameObject a, GameObject b)
+        {
+            Collider2D ca = PickCollider(a);
+            Collider2D cb = PickCollider(b);
+            Send(a, ca, "OnTriggerEnter2D", cb);
+            Send(b, cb, "OnTriggerEnter2D", ca);
+        }
+
+        public static void DeliverTrigger(Collider2D a, Collider2D b)
+        {
+            Send(a.gameObject, a, "OnTriggerEnter2D", b);
+            Send(b.gameObject, b, "OnTriggerEnter2D", a);
+        }
+
+        // To the collider's object and, as Unity does, also to its body's object when that is a
+        // different (parent) object.
+        private static void Send(GameObject go, Collider2D own, string message, object argument)
+        {
+            var targets = new List<GameObject> { go };
+            Rigidbody2D body = own != null ? own.attachedRigidbody : null;
+            if (body != null && body.gameObject != go)
+            {
+                targets.Add(body.gameObject);
+            }
+            foreach (GameObject target in targets)
+            {
+                if (target != null && target.activeInHierarchy)
+                {
+                    target.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+
+        // An object's own first enabled collider, else the first enabled one of its children.
+        private static Collider2D PickCollider(GameObject go)
+        {
+            if (go == null)
+            {
+                return null;
+            }
+            foreach (Collider2D c in go.GetComponents<Collider2D>())
+            {
+                if (c.enabled)
+                {
+                    return c;
+                }
+            }
+            foreach (Collider2D c in go.GetComponentsInChildren<Collider2D>())
+            {
+                if (c.enabled)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+    }
+}
