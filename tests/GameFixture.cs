@@ -2,6 +2,7 @@
 // with its own PlayerPrefs folder and a seeded Random, torn down as the player quits.
 using System;
 using System.IO;
+using System.Threading;
 using ETModel;
 using Host;
 using UnityEngine;
@@ -38,12 +39,53 @@ namespace Tests
             }
         }
 
+        /// <summary>The log written while booting, kept by the constructor below.</summary>
+        protected readonly string bootLog;
+
+        /// <summary>Boots once beforeBoot has run (to set the system language, point at other assets, ...),
+        /// keeping what the boot logs in bootLog.</summary>
+        protected GameFixture(Action beforeBoot, string scene = "BootStrap") : this(false)
+        {
+            beforeBoot();
+            using (LogCapture log = new LogCapture())
+            {
+                host = GameHost.Boot(scene);
+                Run("wait 3s");
+                bootLog = log.ToString();
+            }
+            host.Out = Console.Out;
+        }
+
+        /// <summary>Everything logged (Console.Out) from its creation until disposed; ToString() gives it.</summary>
+        protected sealed class LogCapture : IDisposable
+        {
+            readonly TextWriter previous = Console.Out;
+            readonly StringWriter text = new StringWriter();
+
+            public LogCapture() => Console.SetOut(text);
+
+            public override string ToString() => text.ToString();
+
+            public void Dispose() => Console.SetOut(previous);
+        }
+
         /// <summary>Runs Host input lines, as typed at its prompt.</summary>
         protected void Run(params string[] lines)
         {
-            foreach (string line in lines)
+            // The frames run under the game's own context, as on Unity's main thread: under xunit's
+            // context every pending async void of the game would hold the test from ending.
+            SynchronizationContext outer = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(OneThreadSynchronizationContext.Instance);
+            try
             {
-                host.Execute(line);
+                foreach (string line in lines)
+                {
+                    host.Execute(line);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(outer);
             }
         }
 

@@ -75,7 +75,8 @@ namespace ETModel
                 // PlayerPrefs.
                 Log.DebugRed("New Data  " + typeof(T));
                 var inst = Game.Scene.GetComponent<ConfigComponent>().GetOne<T>();
-                return inst;
+                // A copy: the caller changes and saves it (two weapons load one each).
+                return JsonHelper.Clone(inst);
             }
         }
 

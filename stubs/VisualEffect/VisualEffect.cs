@@ -12,5 +12,11 @@ namespace UnityEngine.Experimental.VFX
         {
             vector3s[name] = value;
         }
+
+        public Vector3 GetVector3(string name)
+        {
+            vector3s.TryGetValue(name, out Vector3 value);
+            return value;
+        }
     }
 }
