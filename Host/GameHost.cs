@@ -122,7 +122,6 @@ namespace Host
                     {
                         mono.GetType().GetMethod(words[2], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(mono, null);
                     }
-                    Engine.Frame();
                     break;
                 case "show":
                     Show();

@@ -15,6 +15,7 @@ namespace Tests
     public class CrashExplainTests : GameFixture
     {
         static readonly string project = Path.Combine(Path.GetTempPath(), "game-tests", "broken-" + Guid.NewGuid().ToString("N"));
+        static readonly string projectBefore = Environment.GetEnvironmentVariable("UNITY_PROJECT_PATH");
 
         public CrashExplainTests() : base(() =>
         {
@@ -41,7 +42,7 @@ namespace Tests
         public override void Dispose()
         {
             base.Dispose();
-            Environment.SetEnvironmentVariable("UNITY_PROJECT_PATH", null);
+            Environment.SetEnvironmentVariable("UNITY_PROJECT_PATH", projectBefore);
             Directory.Delete(project, true);
         }
     }

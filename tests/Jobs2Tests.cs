@@ -247,7 +247,7 @@ namespace Tests
             {
                 // Each scene but BootStrap holds the redirect, as Host lays it out.
                 new GameObject("Scene_Prefab").AddComponent<Scene_Prefab>();
-                Run($"button Scene_Prefab {button}");
+                Run($"button Scene_Prefab {button}", "wait 1");
                 Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(shot).Take(4));
                 File.Delete(shot);
             }

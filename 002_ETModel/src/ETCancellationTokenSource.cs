@@ -21,13 +21,6 @@ namespace ETModel
 
         public CancellationToken Token => this.Source.Token;
 
-        public bool IsCancellationRequested => this.cancellationTokenSource != null && this.cancellationTokenSource.IsCancellationRequested;
-
-        public void Cancel()
-        {
-            this.Source.Cancel();
-        }
-
         public override void Dispose()
         {
             if (this.IsDisposed)

@@ -5,7 +5,7 @@ using System.Runtime.ExceptionServices;
 namespace ETModel
 {
     /// <summary>
-    /// The pending side of an ETTask: completed once by SetResult, SetException or SetCanceled
+    /// The pending side of an ETTask: completed once by SetResult, TrySetResult, TrySetException or TrySetCanceled
     /// (the Try forms return false instead of throwing when already completed). Continuations
     /// run at once, on the caller of the Set method; one registered after completion runs at
     /// once too.
@@ -56,14 +56,6 @@ namespace ETModel
             return true;
         }
 
-        public void SetException(Exception e)
-        {
-            if (!this.TrySetException(e))
-            {
-                throw new InvalidOperationException("ETTaskCompletionSource already completed.");
-            }
-        }
-
         public bool TrySetException(Exception e)
         {
             if (this.state != AwaiterStatus.Pending)
@@ -74,19 +66,6 @@ namespace ETModel
             this.exception = ExceptionDispatchInfo.Capture(e);
             this.RunContinuation();
             return true;
-        }
-
-        public void SetCanceled()
-        {
-            if (!this.TrySetCanceled())
-            {
-                throw new InvalidOperationException("ETTaskCompletionSource already completed.");
-            }
-        }
-
-        public bool TrySetCanceled()
-        {
-            return this.TrySetCanceled(new OperationCanceledException());
         }
 
         public bool TrySetCanceled(OperationCanceledException e)
@@ -136,8 +115,6 @@ namespace ETModel
 
         public ETTask<T> Task => new ETTask<T>(this);
 
-        public AwaiterStatus Status => this.state;
-
         public bool IsCompleted => this.state != AwaiterStatus.Pending;
 
         public T GetResult()
@@ -175,14 +152,6 @@ namespace ETModel
             return true;
         }
 
-        public void SetException(Exception e)
-        {
-            if (!this.TrySetException(e))
-            {
-                throw new InvalidOperationException("ETTaskCompletionSource already completed.");
-            }
-        }
-
         public bool TrySetException(Exception e)
         {
             if (this.state != AwaiterStatus.Pending)
@@ -193,19 +162,6 @@ namespace ETModel
             this.exception = ExceptionDispatchInfo.Capture(e);
             this.RunContinuation();
             return true;
-        }
-
-        public void SetCanceled()
-        {
-            if (!this.TrySetCanceled())
-            {
-                throw new InvalidOperationException("ETTaskCompletionSource already completed.");
-            }
-        }
-
-        public bool TrySetCanceled()
-        {
-            return this.TrySetCanceled(new OperationCanceledException());
         }
 
         public bool TrySetCanceled(OperationCanceledException e)

@@ -69,12 +69,6 @@ namespace ETModel
             }
         }
 
-        public Assembly Get(DLLType dllType)
-        {
-            this.assemblies.TryGetValue(dllType, out Assembly assembly);
-            return assembly;
-        }
-
         /// <summary>
         /// Every type of the registered assemblies, Model first.
         /// </summary>

@@ -35,11 +35,6 @@ namespace ETModel
             return BsonSerializer.Deserialize<T>(json);
         }
 
-        public static object FromJson(Type type, string json)
-        {
-            return BsonSerializer.Deserialize(json, type);
-        }
-
         public static byte[] ToBson<T>(T obj)
         {
             return obj.ToBson<T>();

@@ -25,11 +25,6 @@ namespace ETModel
             }
         }
 
-        public override void Send(SendOrPostCallback callback, object state)
-        {
-            callback(state);
-        }
-
         public void Update()
         {
             int count;
@@ -68,11 +63,6 @@ namespace ETModel
             {
                 this.queue.Clear();
             }
-        }
-
-        public override SynchronizationContext CreateCopy()
-        {
-            return this;
         }
     }
 }

@@ -14,10 +14,6 @@ namespace UnityEngine.AddressableAssets.ResourceLocators
 {
     public interface IResourceLocator
     {
-        string LocatorId { get; }
-
-        IEnumerable<object> Keys { get; }
-
         bool Locate(object key, Type type, out IList<IResourceLocation> locations);
     }
 
@@ -28,7 +24,6 @@ namespace UnityEngine.AddressableAssets.ResourceLocators
         // folder is a full path; keys are written relative to projectRoot.
         public FolderLocator(string projectRoot, string folder)
         {
-            LocatorId = folder;
             IEnumerable<string> files = Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories)
                 .OrderBy(x => x, StringComparer.Ordinal);
             foreach (string file in files)
@@ -41,10 +36,6 @@ namespace UnityEngine.AddressableAssets.ResourceLocators
                 }
             }
         }
-
-        public string LocatorId { get; }
-
-        public IEnumerable<object> Keys => _locations.SelectMany(x => new object[] { x.PrimaryKey, x.PathKey }).Distinct();
 
         // A null type or object matches every location; otherwise those that can load as type.
         public bool Locate(object key, Type type, out IList<IResourceLocation> locations)

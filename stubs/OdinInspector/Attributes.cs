@@ -1,5 +1,5 @@
 // Stand-in for Odin Inspector's attributes (Sirenix.OdinInspector): they only shape Unity's
-// inspector, which does not exist here, so they carry their arguments and do nothing.
+// inspector, which does not exist here, so they take their arguments and do nothing.
 using System;
 
 namespace Sirenix.OdinInspector
@@ -9,10 +9,7 @@ namespace Sirenix.OdinInspector
     {
         public GUIColorAttribute(float r, float g, float b, float a = 1f)
         {
-            Color = new UnityEngine.Color(r, g, b, a);
         }
-
-        public UnityEngine.Color Color { get; }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -20,10 +17,7 @@ namespace Sirenix.OdinInspector
     {
         public PropertyTooltipAttribute(string tooltip)
         {
-            Tooltip = tooltip;
         }
-
-        public string Tooltip { get; }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -31,10 +25,7 @@ namespace Sirenix.OdinInspector
     {
         public BoxGroupAttribute(string group)
         {
-            GroupID = group;
         }
-
-        public string GroupID { get; }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -42,10 +33,7 @@ namespace Sirenix.OdinInspector
     {
         public TabGroupAttribute(string tab)
         {
-            TabName = tab;
         }
-
-        public string TabName { get; }
     }
 
     // An inspector button that calls the method it marks.
@@ -54,9 +42,6 @@ namespace Sirenix.OdinInspector
     {
         public ButtonAttribute(string name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
     }
 }

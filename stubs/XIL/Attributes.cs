@@ -11,10 +11,7 @@ namespace wxb
     {
         public ReplaceTypeAttribute(Type type)
         {
-            Type = type;
         }
-
-        public Type Type { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

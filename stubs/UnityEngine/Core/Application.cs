@@ -18,8 +18,6 @@ namespace UnityEngine
             set => s_targetFrameRate = value;
         }
 
-        public static bool isEditor => false;
-
         /// <summary>ChineseSimplified when LANG begins with "zh", English otherwise.</summary>
         public static SystemLanguage systemLanguage
         {

@@ -55,10 +55,8 @@ namespace UnityEngine
         internal static double ScaledTimeExact => s_inFixedStep ? s_fixedTime : s_time;
         internal static float Time => (float)(s_inFixedStep ? s_fixedTime : s_time);
         internal static float UnscaledTime => (float)s_unscaledTime;
-        internal static float FixedTime => (float)s_fixedTime;
         internal static float DeltaTime => s_inFixedStep ? s_fixedDeltaTime : s_deltaTime;
         internal static float UnscaledDeltaTime => s_inFixedStep ? s_fixedDeltaTime : s_unscaledDeltaTime;
-        internal static bool InFixedStep => s_inFixedStep;
 
         // ---- the loop ----
 

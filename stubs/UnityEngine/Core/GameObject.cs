@@ -25,11 +25,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         /// <summary>An object of the scene or, with asset true, a template outside it (Engine.NewAsset).</summary>
         internal GameObject(string name, bool asset, bool rect)
         {
@@ -227,12 +222,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -289,10 +278,6 @@ namespace UnityEngine
         }
 
         // ---- SendMessage ----
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 

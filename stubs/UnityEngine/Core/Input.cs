@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input (UnityEngine): keys fed by the host through Engine.PressKey/ReleaseKey.
-// GetKeyDown/GetKeyUp are true during the next frame only; GetKey while the key is held.
+// GetKeyDown/GetKeyUp are true during the next frame only.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,8 +15,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
 
         public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
-
-        public static bool GetKey(KeyCode key) => s_held.Contains(key);
 
         internal static void Press(KeyCode key)
         {

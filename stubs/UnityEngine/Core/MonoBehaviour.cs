@@ -40,12 +40,5 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine, methodName);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_owner == this) routine.Stop();
-        }
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
     }
 }

@@ -56,32 +56,11 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static Object Instantiate(Object original) =>
-            SceneCloner.Clone(original, null, false, false, default, default);
-
-        public static Object Instantiate(Object original, Transform parent) =>
-            SceneCloner.Clone(original, parent, false, false, default, default);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            SceneCloner.Clone(original, parent, instantiateInWorldSpace, false, default, default);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            SceneCloner.Clone(original, null, false, true, position, rotation);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            SceneCloner.Clone(original, parent, false, true, position, rotation);
-
-        public static T Instantiate<T>(T original) where T : Object =>
-            (T)SceneCloner.Clone(original, null, false, false, default, default);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             (T)SceneCloner.Clone(original, parent, false, false, default, default);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             (T)SceneCloner.Clone(original, parent, worldPositionStays, false, default, default);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)SceneCloner.Clone(original, null, false, true, position, rotation);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)SceneCloner.Clone(original, parent, false, true, position, rotation);
@@ -93,12 +72,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
         }
 
         /// <summary>Keeps a root object (and its children) alive through Single scene loads.</summary>

@@ -24,16 +24,6 @@ namespace UnityEngine
         /// <summary>A number in [0, 1], both ends included.</summary>
         public static float value => s_random.Next(0, (1 << 24) + 1) / (float)(1 << 24);
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = value * 2f * Mathf.PI;
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            }
-        }
-
         internal static void ResetState() => s_random = new System.Random(DefaultSeed);
     }
 }

@@ -24,15 +24,9 @@ namespace UnityEngine.SceneManagement
 
         public string name => m_name ?? "";
 
-        public bool isLoaded => m_name != null;
-
-        public bool IsValid() => m_name != null;
-
         public bool Equals(Scene other) => m_name == other.m_name;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => m_name?.GetHashCode() ?? 0;
-        public static bool operator ==(Scene a, Scene b) => a.Equals(b);
-        public static bool operator !=(Scene a, Scene b) => !a.Equals(b);
     }
 
     public static class SceneManager

@@ -11,11 +11,7 @@ namespace UnityEngine
 
         public static float deltaTime => Engine.DeltaTime;
 
-        public static float unscaledTime => Engine.UnscaledTime;
-
         public static float unscaledDeltaTime => Engine.UnscaledDeltaTime;
-
-        public static float fixedTime => Engine.FixedTime;
 
         public static float fixedDeltaTime
         {

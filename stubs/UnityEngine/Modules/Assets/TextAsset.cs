@@ -1,5 +1,5 @@
 // Stand-in for Unity's TextAsset (UnityEngine): the contents of a text or binary file. The
-// asset loader makes one from the file's text or bytes; text is the bytes read as UTF-8.
+// asset loader makes one from the file's bytes; text is the bytes read as UTF-8.
 using System.Text;
 
 namespace UnityEngine
@@ -7,11 +7,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] _bytes;
-
-        public TextAsset(string text)
-        {
-            _bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
 
         public TextAsset(byte[] bytes)
         {
@@ -26,12 +21,6 @@ namespace UnityEngine
                 int skip = _bytes.Length >= 3 && _bytes[0] == 0xEF && _bytes[1] == 0xBB && _bytes[2] == 0xBF ? 3 : 0;
                 return Encoding.UTF8.GetString(_bytes, skip, _bytes.Length - skip);
             }
-        }
-
-        // A copy, so callers cannot change the asset.
-        public byte[] bytes
-        {
-            get { return (byte[])_bytes.Clone(); }
         }
 
         public override string ToString()

@@ -41,8 +41,6 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool mute { get; set; }
-
         public float volume
         {
             get { return m_Volume; }

@@ -4,13 +4,6 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        public bool used { get; private set; }
-
-        // A handler marks the event as consumed.
-        public void Use()
-        {
-            used = true;
-        }
     }
 
     public class PointerEventData : BaseEventData

@@ -37,17 +37,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        // Removes every registration of that delegate, as Unity does.
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.RemoveAll(x => x == call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction listener in Snapshot(_listeners))

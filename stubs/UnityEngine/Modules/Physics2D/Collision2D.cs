@@ -40,20 +40,10 @@ namespace UnityEngine
         // The receiving object's own collider.
         public Collider2D otherCollider { get; }
 
-        public Rigidbody2D rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
         // The other object.
         public GameObject gameObject
         {
             get { return collider != null ? collider.gameObject : _other; }
-        }
-
-        public Transform transform
-        {
-            get { return gameObject != null ? gameObject.transform : null; }
         }
 
         // A copy, as Unity's property gives.

@@ -30,16 +30,6 @@ namespace UnityEngine
 
         public float distance { get; }
 
-        public Transform transform
-        {
-            get { return collider != null ? collider.transform : null; }
-        }
-
-        public Rigidbody2D rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
         public static implicit operator bool(RaycastHit2D hit)
         {
             return hit.collider != null;
@@ -97,12 +87,6 @@ namespace UnityEngine
             Send(b, cb, "OnCollisionEnter2D", new Collision2D(a, ca, cb, point));
         }
 
-        public static void DeliverCollision(Collider2D a, Collider2D b, Vector2 point)
-        {
-            Send(a.gameObject, a, "OnCollisionEnter2D", new Collision2D(b.gameObject, b, a, point));
-            Send(b.gameObject, b, "OnCollisionEnter2D", new Collision2D(a.gameObject, a, b, point));
-        }
-
         // a and b started to overlap with a trigger between them: each is sent OnTriggerEnter2D
         // with the other's collider, picked as for DeliverCollision.
         public static void DeliverTrigger(GameObject a, GameObject b)
@@ -111,12 +95,6 @@ namespace UnityEngine
             Collider2D cb = PickCollider(b);
             Send(a, ca, "OnTriggerEnter2D", cb);
             Send(b, cb, "OnTriggerEnter2D", ca);
-        }
-
-        public static void DeliverTrigger(Collider2D a, Collider2D b)
-        {
-            Send(a.gameObject, a, "OnTriggerEnter2D", b);
-            Send(b.gameObject, b, "OnTriggerEnter2D", a);
         }
 
         // To the collider's object and, as Unity does, also to its body's object when that is a

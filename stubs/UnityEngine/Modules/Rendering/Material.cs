@@ -28,18 +28,6 @@ namespace UnityEngine
             return new Material(this);
         }
 
-        // The main colour, the "_Color" property.
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public bool HasProperty(string name)
-        {
-            return _colors.ContainsKey(name) || _floats.ContainsKey(name);
-        }
-
         public void SetColor(string name, Color value)
         {
             _colors[name] = value;
@@ -54,11 +42,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             _floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return _floats.TryGetValue(name, out float value) ? value : 0;
         }
     }
 }

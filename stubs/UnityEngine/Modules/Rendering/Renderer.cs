@@ -1,7 +1,6 @@
 // Stand-in for Unity's Renderer (UnityEngine): the base of SpriteRenderer and LineRenderer, with
 // its material kept as data. As in Unity, reading `material` gives the renderer its own copy of
-// the shared material the first time (later reads return that copy); `sharedMaterial` is the
-// asset itself.
+// the shared material the first time (later reads return that copy).
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -21,12 +20,6 @@ namespace UnityEngine
         {
             get { return m_Enabled; }
             set { m_Enabled = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
         }
 
         public Material material
