@@ -106,30 +106,16 @@ namespace ETModel
     /// <summary>
     /// As ETTaskCompletionSource, with a result of type T.
     /// </summary>
-    public class ETTaskCompletionSource<T> : ICriticalNotifyCompletion
+    public class ETTaskCompletionSource<T> : ETTaskCompletionSource
     {
-        private AwaiterStatus state;
         private T value;
-        private ExceptionDispatchInfo exception;
-        private Action continuation;
 
-        public ETTask<T> Task => new ETTask<T>(this);
+        public new ETTask<T> Task => new ETTask<T>(this);
 
-        public bool IsCompleted => this.state != AwaiterStatus.Pending;
-
-        public T GetResult()
+        public new T GetResult()
         {
-            switch (this.state)
-            {
-                case AwaiterStatus.Succeeded:
-                    return this.value;
-                case AwaiterStatus.Faulted:
-                case AwaiterStatus.Canceled:
-                    this.exception.Throw();
-                    return default;
-                default:
-                    throw new InvalidOperationException("ETTask has not completed; await it instead of reading its result.");
-            }
+            base.GetResult();
+            return this.value;
         }
 
         public void SetResult(T result)
@@ -142,60 +128,12 @@ namespace ETModel
 
         public bool TrySetResult(T result)
         {
-            if (this.state != AwaiterStatus.Pending)
+            if (this.IsCompleted)
             {
                 return false;
             }
-            this.state = AwaiterStatus.Succeeded;
             this.value = result;
-            this.RunContinuation();
-            return true;
-        }
-
-        public bool TrySetException(Exception e)
-        {
-            if (this.state != AwaiterStatus.Pending)
-            {
-                return false;
-            }
-            this.state = AwaiterStatus.Faulted;
-            this.exception = ExceptionDispatchInfo.Capture(e);
-            this.RunContinuation();
-            return true;
-        }
-
-        public bool TrySetCanceled(OperationCanceledException e)
-        {
-            if (this.state != AwaiterStatus.Pending)
-            {
-                return false;
-            }
-            this.state = AwaiterStatus.Canceled;
-            this.exception = ExceptionDispatchInfo.Capture(e);
-            this.RunContinuation();
-            return true;
-        }
-
-        public void OnCompleted(Action action)
-        {
-            this.UnsafeOnCompleted(action);
-        }
-
-        public void UnsafeOnCompleted(Action action)
-        {
-            if (this.state != AwaiterStatus.Pending)
-            {
-                action();
-                return;
-            }
-            this.continuation += action;
-        }
-
-        private void RunContinuation()
-        {
-            Action action = this.continuation;
-            this.continuation = null;
-            action?.Invoke();
+            return this.TrySetResult();
         }
     }
 }
