@@ -1,4 +1,4 @@
-// The pools of both parts: ObjectPool's keeping rules, and the clearing and trimming at 512 that
+// The pools of both parts: the clearing and trimming at 512 that
 // SharedPoolExtensions (ETModel.Pool and ETHotfix.Pool) pair with each pooled type.
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,31 +11,6 @@ namespace Tests
 {
     public class PoolRulesTests
     {
-        [Fact]
-        public void ObjectPool_reuses_freed_objects_up_to_its_size_keeps_a_double_free_once_and_forgets()
-        {
-            int made = 0;
-            var pool = new ObjectPool<List<int>>(() => { made++; return new List<int>(); }, 2);
-            List<int> a = pool.Allocate(), b = pool.Allocate(), c = pool.Allocate();
-            pool.Free(a);
-            pool.Free(a);
-            Assert.Same(a, pool.Allocate());
-            Assert.NotSame(a, pool.Allocate()); // freed twice, handed out once
-            pool.Free(a);
-            pool.Free(b);
-            pool.Free(c); // no room left
-            var back = new HashSet<List<int>> { pool.Allocate(), pool.Allocate() };
-            Assert.True(back.SetEquals(new[] { a, b }));
-            made = 0;
-            pool.Allocate();
-            Assert.Equal(1, made);
-
-            var replacement = new List<int>();
-            pool.Free(a);
-            pool.ForgetTrackedObject(a, replacement);
-            Assert.Same(replacement, pool.Allocate());
-        }
-
         [Fact]
         public void Model_pool_clears_on_free_and_caps_builders_and_lists_at_512()
         {

@@ -89,7 +89,7 @@ namespace ETModel
         }
 
         /// <summary>
-        /// The source of a clip TryPlay has played (or is loading); false for a name never played.
+        /// The source kept for a known clip name, the one TryPlay plays on; false for an unknown name.
         /// </summary>
         public bool TryGetAudioSource(string name, out AudioSource audioSource)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace ETModel
@@ -31,9 +30,7 @@ namespace ETModel
             {
                 ACategory category = (ACategory)Activator.CreateInstance(type);
                 string key = $"{AAPathDefine.configPath}/{category.ConfigType.Name}.txt";
-                AsyncOperationHandle<TextAsset> handle = Game.AAComponent != null
-                    ? Game.AAComponent.LoadAsset<TextAsset>(key)
-                    : Addressables.LoadAssetAsync<TextAsset>(key);
+                AsyncOperationHandle<TextAsset> handle = Game.AAComponent.LoadAsset<TextAsset>(key);
                 loads.Add((category, key, handle));
             }
 
@@ -49,24 +46,13 @@ namespace ETModel
                     category.Load(textAsset.text);
                 }
                 this.allConfig[category.ConfigType] = category;
-                if (Game.AAComponent != null)
-                {
-                    Game.AAComponent.Release(handle);
-                }
-                else
-                {
-                    Addressables.Release(handle);
-                }
+                Game.AAComponent.Release(handle);
             }
         }
 
         private static List<Type> GetCategoryTypes()
         {
             List<Type> types = Game.EventSystem.GetTypes();
-            if (types.Count == 0)
-            {
-                types.AddRange(typeof(ConfigComponent).Assembly.GetTypes());
-            }
             List<Type> categoryTypes = new List<Type>();
             foreach (Type type in types)
             {
