@@ -89,6 +89,14 @@ namespace Host
                     Engine.ReleaseKey(key);
                     Engine.Frame();
                     break;
+                case "keydown":
+                    Engine.PressKey(Enum.Parse<KeyCode>(words[1], true));
+                    Engine.Frame();
+                    break;
+                case "keyup":
+                    Engine.ReleaseKey(Enum.Parse<KeyCode>(words[1], true));
+                    Engine.Frame();
+                    break;
                 case "click":
                     PointerInput.Click(Find(words[1]));
                     Engine.Frame();
@@ -105,22 +113,27 @@ namespace Host
                 case "trigger":
                     GameObject a = Find(words[1]);
                     GameObject b = Find(words[2]);
-                    if (words[0].ToLowerInvariant() == "collide")
+                    bool touched = words[0].ToLowerInvariant() == "collide" ? Physics2D.DeliverCollision(a, b) : Physics2D.DeliverTrigger(a, b);
+                    if (!touched)
                     {
-                        Physics2D.DeliverCollision(a, b, a.transform.position);
-                    }
-                    else
-                    {
-                        Physics2D.DeliverTrigger(a, b);
+                        Out.WriteLine($"host: no contact, {words[1]} or {words[2]} has no enabled collider");
+                        break;
                     }
                     Engine.Frame();
                     break;
                 case "button":
                     // An inspector button ([Button]), pressed as in the editor: button <object> <method>
                     GameObject go = Find(words[1]);
+                    bool pressed = false;
                     foreach (MonoBehaviour mono in go.GetComponents<MonoBehaviour>())
                     {
-                        mono.GetType().GetMethod(words[2], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(mono, null);
+                        MethodInfo method = mono.GetType().GetMethod(words[2], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        method?.Invoke(mono, null);
+                        pressed |= method != null;
+                    }
+                    if (!pressed)
+                    {
+                        Out.WriteLine($"host: no component of {words[1]} has a method {words[2]}");
                     }
                     break;
                 case "show":

@@ -67,9 +67,11 @@ namespace Tests
         public void Hits_anchor_the_weapon_grow_the_combo_and_chain_the_props()
         {
             StartLevel(1);
-            Run("wait 3s", "down inputImg", "wait 0.1s", "collide weapon2 Group0/Prop", "wait 0.5s");
+            Transform prop = GameObject.Find("Group0/Prop").transform;
+            Run("wait 3s", "keydown Space", "wait 0.1s", "collide weapon2 Group0/Prop", "keyup Space", "wait 0.5s");
             Assert.Equal(1, Unit.curIndex);
             Assert.Equal(1, Player.thislevelEventStats.hitAmount);
+            Assert.Equal(1 + prop.GetComponent<CircleCollider2D>().radius, (Unit.weapon2.position - prop.position).magnitude, 3);
             Assert.Equal(0, Player.playerUnitDt.comboCount);
             Assert.Equal("Combo 0", Text("weapon1/Canvas/uI_ComboInfo/comboInfoText"));
             Assert.Equal(RigidbodyType2D.Static, Unit.weaponEtList[1].rb.bodyType);
@@ -85,6 +87,7 @@ namespace Tests
             Assert.Equal(0, Unit.curIndex);
             Assert.Equal(5 + 2 * 1, Player.playerUnitDt.enegyCollect);
             Assert.Equal("+7", Text("mAddComboText"));
+            Assert.Equal("7", Text("weapon1/Canvas/collectText"));
             Assert.Equal("Quick x1", Text("weapon2/Canvas/uI_ComboInfo/comboInfoText"));
             Assert.Equal(new[] { "Group0", "Group1" }, Props.propPLastSet.Select(p => p.transform.parent.name));
             Assert.Single(Props.lineList);

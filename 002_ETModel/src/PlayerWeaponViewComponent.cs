@@ -37,7 +37,7 @@ namespace ETModel
 
         public void OnWeaponUnitDataChange(WeaponUnitData data)
         {
-            MathfHelper.KMFormart2(data.totalComboScore);
+            this.collectText.text = MathfHelper.KMFormart2(data.totalComboScore);
         }
 
         public void OnGameEnd()

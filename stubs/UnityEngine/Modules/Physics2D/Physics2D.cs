@@ -2,7 +2,7 @@
 // the enabled colliders, and, since contacts are not detected here, DeliverCollision and
 // DeliverTrigger for the host and the tests to report a contact the way Unity's physics would:
 // OnCollisionEnter2D(Collision2D) / OnTriggerEnter2D(Collider2D) sent to both objects, each
-// seeing the other.
+// seeing the other, and nothing when either has no enabled collider.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -76,25 +76,46 @@ namespace UnityEngine
             return best;
         }
 
-        // a and b collided at point: each is sent OnCollisionEnter2D with a Collision2D about
-        // the other (whose collider is the other object's own first enabled collider, else its
-        // children's first). The overload with colliders names them exactly.
-        public static void DeliverCollision(GameObject a, GameObject b, Vector2 point)
+        // a and b collided: a is first brought along the line from its collider's centre towards
+        // b's to where the two colliders meet, and each is sent OnCollisionEnter2D there, with a
+        // Collision2D about the other (whose collider is the other object's own first enabled
+        // collider, else its children's first). False, with nothing sent, when either has none.
+        public static bool DeliverCollision(GameObject a, GameObject b)
         {
             Collider2D ca = PickCollider(a);
             Collider2D cb = PickCollider(b);
+            if (ca == null || cb == null)
+            {
+                return false;
+            }
+            Vector2 from = ca.LocalToWorld(ca.offset);
+            Vector2 to = cb.LocalToWorld(cb.offset);
+            Vector2 point = from;
+            if (cb.Intersect(from, to, out float toB, out _) && toB > 0 && ca.Intersect(to, from, out float toA, out _))
+            {
+                point = from + (to - from) * toB;
+                Vector2 edge = to + (from - to) * toA;
+                a.transform.position += (Vector3)(point - edge);
+            }
             Send(a, ca, "OnCollisionEnter2D", new Collision2D(b, cb, ca, point));
             Send(b, cb, "OnCollisionEnter2D", new Collision2D(a, ca, cb, point));
+            return true;
         }
 
         // a and b started to overlap with a trigger between them: each is sent OnTriggerEnter2D
-        // with the other's collider, picked as for DeliverCollision.
-        public static void DeliverTrigger(GameObject a, GameObject b)
+        // with the other's collider, picked as for DeliverCollision. False, with nothing sent,
+        // when either has no enabled collider.
+        public static bool DeliverTrigger(GameObject a, GameObject b)
         {
             Collider2D ca = PickCollider(a);
             Collider2D cb = PickCollider(b);
+            if (ca == null || cb == null)
+            {
+                return false;
+            }
             Send(a, ca, "OnTriggerEnter2D", cb);
             Send(b, cb, "OnTriggerEnter2D", ca);
+            return true;
         }
 
         // To the collider's object and, as Unity does, also to its body's object when that is a
