@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 1: Init builds the world and opens the main menu, in the system's language.
+    // Init builds the world and opens the main menu, in the system's language.
     public class BootTests : GameFixture
     {
         public BootTests() : base(() => Environment.SetEnvironmentVariable("LANG", "zh_CN.UTF-8"))

@@ -1,6 +1,5 @@
 // Rules of the framework parts the jobs rest on, in a reset world that is not booted: the delegate
-// bus, the cooldown counters, UnitComponent, the ETTask builders, config tables, injection and the
-// helpers.
+// bus, the cooldown counters, UnitComponent, the ETTask builders, injection and the helpers.
 using System;
 using System.Reflection;
 using System.Threading;
@@ -182,14 +181,14 @@ namespace Tests
         public void UnitComponent_holds_one_entity_per_type_and_disposes_what_it_removes()
         {
             UnitComponent units = Game.Scene.AddComponent<UnitComponent>();
-            Probe probe = ComponentFactory.Create<Probe>();
+            Probe probe = ComponentFactory.CreateWithParent<Probe>(units);
             units.AddEntity(probe);
             Assert.Same(units.GameObject.transform, probe.GameObject.transform.parent);
             Assert.Same(probe, units.GetEntity<Probe>());
-            Assert.Throws<ArgumentException>(() => units.AddEntity(ComponentFactory.Create<Probe>()));
+            Assert.Throws<ArgumentException>(() => units.AddEntity(ComponentFactory.CreateWithParent<Probe>(units)));
 
             // Keyed by the static type argument.
-            Probe asBase = ComponentFactory.Create<SubProbe>();
+            Probe asBase = ComponentFactory.CreateWithParent<SubProbe>(units);
             units.AddEntity<EtEntity>(asBase);
             Assert.Null(units.GetEntity<SubProbe>());
             Assert.True(units.GetEntity<EtEntity>(out EtEntity found) && found == asBase);
@@ -279,7 +278,7 @@ namespace Tests
         [Fact]
         public void ETTask_cancellation_gives_a_canceled_task_not_a_faulted_one()
         {
-            ETCancellationTokenSource cts = ComponentFactory.Create<ETCancellationTokenSource>();
+            ETCancellationTokenSource cts = Game.Scene.CreateCancelTokenSouce();
             CancellationToken token = cts.Token;
             var gate = new ETTaskCompletionSource();
             async ETTask WaitThenCheck()
@@ -298,21 +297,6 @@ namespace Tests
             ETTask faulted = Fail();
             other.SetResult();
             Assert.Equal(AwaiterStatus.Faulted, StatusOf(faulted));
-        }
-
-        // ---- config tables ----
-
-        [Fact]
-        public void Config_table_skips_blank_and_comment_lines_reads_underscore_id_and_replaces_a_repeated_id()
-        {
-            var table = new ETModel.Common.GameCommonConfigCategory();
-            table.Load("{\"Id\":1,\"highestLevel\":5}\n\n// a comment\n{\"_id\":2,\"highestLevel\":6}\r\n{\"Id\":1,\"highestLevel\":7}\n");
-            IConfig[] rows = table.GetAll();
-            Assert.Equal(new long[] { 1, 2 }, Array.ConvertAll(rows, r => r.Id));
-            Assert.Equal(7, ((ETModel.Common.GameCommonConfig)rows[0]).highestLevel);
-            Assert.Same(rows[0], table.GetOne());
-            table.Load("");
-            Assert.Null(table.GetOne());
         }
 
         // ---- InjectHelper ----

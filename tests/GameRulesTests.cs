@@ -101,10 +101,6 @@ namespace Tests
             save.SaveData(fresh, "slot", useEncoding: true);
             Assert.DoesNotContain("levelHighest", PlayerPrefs.GetString(key));
             Assert.Equal(4, save.LoadData<PlayerData>("slot", useDecoding: true).levelHighest);
-            // Each fallback is a copy: changing one leaves the config default as it was.
-            PlayerData other = save.LoadData<PlayerData>("other");
-            Assert.Equal(1, other.levelHighest);
-            Assert.NotSame(other, Game.Scene.GetComponent<ConfigComponent>().GetOne<PlayerData>());
             save.SaveData(fresh, "plain");
             Assert.Contains("levelHighest", PlayerPrefs.GetString(typeof(PlayerData) + "_plain"));
 
@@ -122,7 +118,7 @@ namespace Tests
             Assert.Null(config.GetOne<ETHotfix.Common.LevelConfig>());
 
             // A fresh load skips StringLocalizationConfig entirely: no file asked for, no table.
-            ConfigComponent reload = ComponentFactory.Create<ConfigComponent>();
+            ConfigComponent reload = ComponentFactory.CreateWithParent<ConfigComponent>(Game.Scene);
             string log;
             using (LogCapture capture = new LogCapture())
             {

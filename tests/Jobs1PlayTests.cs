@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 5 to 11 play a level: these start it as the player does, from the menu.</summary>
+    /// <summary>The tests that play a level start it as the player does, from the menu.</summary>
     public abstract class LevelFixture : GameFixture
     {
         protected static PlayerEt Player => Entity<PlayerEt>();
@@ -25,7 +25,7 @@ namespace Tests
         protected static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     }
 
-    // Job 5: a tap on the input area (or Space) fires the free weapon; a shot that hits nothing
+    // A tap on the input area (or Space) fires the free weapon; a shot that hits nothing
     // ends as a miss; the black hole starts chasing with the first input; the aim line follows.
     public class FireTests : LevelFixture
     {
@@ -58,7 +58,7 @@ namespace Tests
         }
     }
 
-    // Job 6: a fired weapon hitting a prop anchors there; hits within 2 s grow the combo, give
+    // A fired weapon hitting a prop anchors there; hits within 2 s grow the combo, give
     // energy 250 ms later, chain the props with link lines, fill the HUD stars at the targets and
     // push the black hole back.
     public class HitPropTests : LevelFixture
@@ -96,7 +96,7 @@ namespace Tests
         }
     }
 
-    // Job 7: a star touched by the flying weapon pays its bonus, grows that weapon and spares the
+    // A star touched by the flying weapon pays its bonus, grows that weapon and spares the
     // combo from the miss that follows.
     public class StarPickupTests : LevelFixture
     {
@@ -123,7 +123,7 @@ namespace Tests
         }
     }
 
-    // Job 8: hitting the EndGame prop wins: the HUD goes, the camera pulls back, stars and
+    // Hitting the EndGame prop wins: the HUD goes, the camera pulls back, stars and
     // distance are saved, the level goes up and the win panel leads home to the next level.
     // Level 1 keeps its far props shown for 4 s, long enough to touch the end one.
     public class WinTests : LevelFixture
@@ -152,7 +152,7 @@ namespace Tests
         }
     }
 
-    // Job 9: touching the black hole loses: the weapon bursts, the lose panel shows, and retry
+    // Touching the black hole loses: the weapon bursts, the lose panel shows, and retry
     // plays the same level again as one more try.
     public class LoseTests : LevelFixture
     {
@@ -180,7 +180,7 @@ namespace Tests
         }
     }
 
-    // Job 10: the back button pauses at time scale 0.3; resume, a background tap, restart and
+    // The back button pauses at time scale 0.3; resume, a background tap, restart and
     // home leave the pause.
     public class PauseTests : LevelFixture
     {
@@ -212,7 +212,7 @@ namespace Tests
         }
     }
 
-    // Job 11: a prop the black hole reaches bursts and leaves the level; a chained one takes its
+    // A prop the black hole reaches bursts and leaves the level; a chained one takes its
     // link line with it.
     public class SwallowTests : LevelFixture
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 2: a startup that has not finished within 210 frames loads Crash_Explain. The boot runs
+    // A startup that has not finished within 210 frames loads Crash_Explain. The boot runs
     // on a copy of the assets without the main camera, so startup fails half way.
     public class CrashExplainTests : GameFixture
     {
@@ -47,7 +47,7 @@ namespace Tests
         }
     }
 
-    // Job 3: the menu arrows step levelThis within 1..levelHighest, with the level text, the
+    // The menu arrows step levelThis within 1..levelHighest, with the level text, the
     // level's saved stars and the arrows' dimming following.
     public class LevelSelectTests : GameFixture
     {
@@ -89,7 +89,7 @@ namespace Tests
         }
     }
 
-    // Job 4: a tap on the menu, once 1.5 s have passed, starts the selected level.
+    // A tap on the menu, once 1.5 s have passed, starts the selected level.
     public class StartLevelTests : GameFixture
     {
         [Fact]

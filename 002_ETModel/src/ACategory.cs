@@ -6,8 +6,7 @@ namespace ETModel
 {
     /// <summary>
     /// A config table: the rows of one row type, read from text with one JSON object a line
-    /// (blank lines and lines starting with // skipped). A row's id may be written "Id" or "_id".
-    /// Rows keep the file's order; a repeated id replaces the earlier row in place.
+    /// (blank lines skipped), in the file's order.
     /// </summary>
     public abstract class ACategory
     {
@@ -23,57 +22,26 @@ namespace ETModel
     public abstract class ACategory<T> : ACategory where T : IConfig
     {
         private readonly List<T> rows = new List<T>();
-        private readonly Dictionary<long, int> indexById = new Dictionary<long, int>();
 
         public override Type ConfigType => typeof(T);
 
         public override void Load(string text)
         {
             this.rows.Clear();
-            this.indexById.Clear();
             if (string.IsNullOrEmpty(text))
             {
                 return;
             }
 
             string[] lines = text.Split(new[] { '\n' }, StringSplitOptions.None);
-            for (int i = 0; i < lines.Length; i++)
+            foreach (string line in lines)
             {
-                string line = lines[i].Trim();
-                if (line.Length == 0 || line.StartsWith("//"))
+                if (line.Trim().Length == 0)
                 {
                     continue;
                 }
-                T row;
-                try
-                {
-                    row = ParseRow(line);
-                }
-                catch (Exception e)
-                {
-                    throw new Exception($"{typeof(T).Name} config line {i + 1}: {line}", e);
-                }
-                if (this.indexById.TryGetValue(row.Id, out int index))
-                {
-                    this.rows[index] = row;
-                }
-                else
-                {
-                    this.indexById.Add(row.Id, this.rows.Count);
-                    this.rows.Add(row);
-                }
+                this.rows.Add(JsonMapper.ToObject<T>(line.Trim()));
             }
-        }
-
-        private static T ParseRow(string line)
-        {
-            JsonData data = JsonMapper.ToObject(line);
-            if (data.IsObject && !data.ContainsKey("Id") && data.ContainsKey("_id"))
-            {
-                // "_id" itself is passed by as a member the row does not have.
-                data["Id"] = data["_id"];
-            }
-            return JsonMapper.ToObject<T>(data.ToJson());
         }
 
         public override IConfig[] GetAll()

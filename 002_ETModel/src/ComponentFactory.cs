@@ -18,13 +18,6 @@ namespace ETModel
         // Beyond this many waiting components of one type, a disposed one is simply dropped.
         private const int MaxPooledPerType = 64;
 
-        public static T Create<T>(bool fromPool = false) where T : EtComponent, new()
-        {
-            T component = Construct<T>(null, fromPool);
-            Game.EventSystem.Awake(component);
-            return component;
-        }
-
         public static T Create<T, A>(A a, bool fromPool = false) where T : EtComponent, new()
         {
             T component = Construct<T>(null, fromPool);
@@ -39,13 +32,6 @@ namespace ETModel
             return component;
         }
 
-        public static T Create<T, A, B, C>(A a, B b, C c, bool fromPool = false) where T : EtComponent, new()
-        {
-            T component = Construct<T>(null, fromPool);
-            Game.EventSystem.Awake(component, a, b, c);
-            return component;
-        }
-
         public static T CreateWithParent<T>(EtComponent parent, bool fromPool = false) where T : EtComponent, new()
         {
             T component = Construct<T>(parent, fromPool);
@@ -53,24 +39,10 @@ namespace ETModel
             return component;
         }
 
-        public static T CreateWithParent<T, A>(EtComponent parent, A a, bool fromPool = false) where T : EtComponent, new()
-        {
-            T component = Construct<T>(parent, fromPool);
-            Game.EventSystem.Awake(component, a);
-            return component;
-        }
-
         public static T CreateWithParent<T, A, B>(EtComponent parent, A a, B b, bool fromPool = false) where T : EtComponent, new()
         {
             T component = Construct<T>(parent, fromPool);
             Game.EventSystem.Awake(component, a, b);
-            return component;
-        }
-
-        public static T CreateWithParent<T, A, B, C>(EtComponent parent, A a, B b, C c, bool fromPool = false) where T : EtComponent, new()
-        {
-            T component = Construct<T>(parent, fromPool);
-            Game.EventSystem.Awake(component, a, b, c);
             return component;
         }
 

@@ -10,8 +10,6 @@ namespace ETModel
     /// </summary>
     public sealed class Hotfix
     {
-        private Assembly assembly;
-
         public Action Update;
 
         public Action LateUpdate;
@@ -20,8 +18,7 @@ namespace ETModel
 
         public async ETTask LoadHotfixAssembly()
         {
-            this.assembly = Assembly.Load("ETHotfix");
-            Game.EventSystem.Add(DLLType.Hotfix, this.assembly);
+            Game.EventSystem.Add(DLLType.Hotfix, Assembly.Load("ETHotfix"));
         }
     }
 }

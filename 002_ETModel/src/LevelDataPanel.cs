@@ -259,10 +259,6 @@ namespace ETModel
         public void PlayAddEnergyAnim(int amount)
         {
             // Shows the gain as "+N" on the fill, then fades it out over a second.
-            if (!this.mAddComboText)
-            {
-                return;
-            }
             var text = this.mAddComboText;
             this._colorTween?.Kill();
             text.text = $"+{amount}";

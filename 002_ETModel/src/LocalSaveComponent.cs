@@ -75,8 +75,7 @@ namespace ETModel
                 // PlayerPrefs.
                 Log.DebugRed("New Data  " + typeof(T));
                 var inst = Game.Scene.GetComponent<ConfigComponent>().GetOne<T>();
-                // A copy: the caller changes and saves it (two weapons load one each).
-                return JsonHelper.Clone(inst);
+                return inst;
             }
         }
 

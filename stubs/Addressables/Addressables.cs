@@ -24,10 +24,8 @@ namespace UnityEngine.AddressableAssets
     {
         public enum MergeMode
         {
-            None = 0,
-            UseFirst = 0,
-            Union,
-            Intersection
+            Union = 1,
+            Intersection = 2
         }
 
         private static readonly List<IResourceLocator> Locators = new List<IResourceLocator>();

@@ -77,15 +77,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public object Result => Operation?.Result;
 
-        public AsyncOperationStatus Status => Operation?.Status ?? AsyncOperationStatus.None;
-
         public bool IsDone => Operation != null && Operation.IsDone;
-
-        public event Action<AsyncOperationHandle> Completed
-        {
-            add { Operation.AddCompleted(value, op => value(new AsyncOperationHandle(op))); }
-            remove { Operation.Completed.Remove(value); }
-        }
 
         object IEnumerator.Current => null;
 
@@ -100,10 +92,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public override bool Equals(object obj) => obj is AsyncOperationHandle other && Equals(other);
 
         public override int GetHashCode() => Operation?.GetHashCode() ?? 0;
-
-        public static bool operator ==(AsyncOperationHandle a, AsyncOperationHandle b) => a.Equals(b);
-
-        public static bool operator !=(AsyncOperationHandle a, AsyncOperationHandle b) => !a.Equals(b);
     }
 
     public struct AsyncOperationHandle<TObject> : IEnumerator, IEquatable<AsyncOperationHandle<TObject>>
@@ -116,8 +104,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         }
 
         public TObject Result => Operation != null && Operation.Result is TObject result ? result : default;
-
-        public AsyncOperationStatus Status => Operation?.Status ?? AsyncOperationStatus.None;
 
         public bool IsDone => Operation != null && Operation.IsDone;
 
@@ -145,9 +131,5 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public override bool Equals(object obj) => obj is AsyncOperationHandle<TObject> other && Equals(other);
 
         public override int GetHashCode() => Operation?.GetHashCode() ?? 0;
-
-        public static bool operator ==(AsyncOperationHandle<TObject> a, AsyncOperationHandle<TObject> b) => a.Equals(b);
-
-        public static bool operator !=(AsyncOperationHandle<TObject> a, AsyncOperationHandle<TObject> b) => !a.Equals(b);
     }
 }

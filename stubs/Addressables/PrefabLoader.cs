@@ -267,7 +267,7 @@ namespace UnityEngine.AddressableAssets
             return constructor.Invoke(parameters.Select((p, i) => ConvertValue(items[i], p.ParameterType, context)).ToArray());
         }
 
-        // A LayerMask from a number, or any type with an implicit conversion from the value.
+        // A value of any type with an implicit conversion from it.
         private static object Implicit(object value, Type type)
         {
             MethodInfo conversion = type.GetMethods(BindingFlags.Public | BindingFlags.Static)

@@ -17,11 +17,7 @@ namespace ETModel.Pool
 
         public ObjectPool(Func<T> factory, int size = 20)
         {
-            if (size < 1)
-            {
-                throw new ArgumentOutOfRangeException(nameof(size));
-            }
-            this.factory = factory ?? throw new ArgumentNullException(nameof(factory));
+            this.factory = factory;
             this.items = new T[size];
         }
 
@@ -41,27 +37,13 @@ namespace ETModel.Pool
 
         public void Free(T obj)
         {
-            if (obj == null)
-            {
-                return;
-            }
-            int free = -1;
             for (int i = 0; i < this.items.Length; i++)
             {
-                T item = this.items[i];
-                if (ReferenceEquals(item, obj))
+                if (this.items[i] == null)
                 {
-                    // Freed twice: kept once, so it is not handed out to two users.
+                    this.items[i] = obj;
                     return;
                 }
-                if (item == null && free < 0)
-                {
-                    free = i;
-                }
-            }
-            if (free >= 0)
-            {
-                this.items[free] = obj;
             }
         }
 

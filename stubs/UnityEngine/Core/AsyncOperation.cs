@@ -1,6 +1,6 @@
 // Stand-in for Unity's AsyncOperation, ResourceRequest, AssetBundleCreateRequest, AssetBundleRequest
-// and AssetBundle (UnityEngine): operations completed by the player loop, in the Update stage of the
-// frame after they are made; `completed` is raised then (at once if already done).
+// and AssetBundle (UnityEngine): operations completed by the player loop; `completed` is raised then
+// (at once if already done). Only scene loads make them here.
 using System;
 
 namespace UnityEngine
@@ -46,54 +46,24 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A load whose result is an asset; done on the next frame's Update stage.</summary>
+    /// <summary>A load whose result is an asset.</summary>
     public class ResourceRequest : AsyncOperation
     {
-        readonly Object m_asset;
-
-        public ResourceRequest(Object asset)
-        {
-            m_asset = asset;
-            Engine.CompleteLater(this);
-        }
-
-        public Object asset => isDone ? m_asset : null;
+        public Object asset { get; }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
-        readonly Object m_asset;
-
-        public AssetBundleRequest(Object asset)
-        {
-            m_asset = asset;
-            Engine.CompleteLater(this);
-        }
-
-        public Object asset => isDone ? m_asset : null;
+        public Object asset { get; }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
     {
-        readonly AssetBundle m_bundle;
-
-        public AssetBundleCreateRequest(AssetBundle bundle)
-        {
-            m_bundle = bundle;
-            Engine.CompleteLater(this);
-        }
-
-        public AssetBundle assetBundle => isDone ? m_bundle : null;
+        public AssetBundle assetBundle { get; }
     }
 
-    /// <summary>A named bundle of assets (an in-memory list; no bundle files are read).</summary>
+    /// <summary>A named bundle of assets.</summary>
     public class AssetBundle : Object
     {
-        readonly System.Collections.Generic.Dictionary<string, Object> m_assets = new System.Collections.Generic.Dictionary<string, Object>();
-
-        public AssetBundle(string name)
-        {
-            this.name = name;
-        }
     }
 }

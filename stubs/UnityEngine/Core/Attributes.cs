@@ -1,17 +1,12 @@
-// Stand-in for Unity's serialization and inspector attributes (UnityEngine, UnityEngine.Serialization):
-// SerializeField is honoured by Instantiate's copy and RequireComponent by AddComponent; the others
-// only describe the editor's inspector.
+// Stand-in for Unity's serialization and inspector attributes (UnityEngine): SerializeField is
+// honoured by Instantiate's copy and RequireComponent by AddComponent; Range only describes the
+// editor's inspector.
 using System;
 
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 
@@ -41,23 +36,5 @@ namespace UnityEngine
             this.min = min;
             this.max = max;
         }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public class HeaderAttribute : PropertyAttribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class TooltipAttribute : PropertyAttribute
-    {
-    }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
-    public class FormerlySerializedAsAttribute : Attribute
-    {
     }
 }

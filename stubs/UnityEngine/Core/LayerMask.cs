@@ -1,18 +1,9 @@
-// Stand-in for Unity's LayerMask (UnityEngine): a bit mask of layers, and layer names from the
-// project settings (ProjectSettings/TagsAndLayers.json).
-using System;
-
+// Stand-in for Unity's LayerMask (UnityEngine): layer names from the project settings
+// (ProjectSettings/TagsAndLayers.json).
 namespace UnityEngine
 {
-    [Serializable]
     public struct LayerMask
     {
-        int m_Mask;
-
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
         /// <summary>The layer number of a name, -1 when no layer has that name.</summary>
         public static int NameToLayer(string layerName) => ProjectSettings.NameToLayer(layerName);
 

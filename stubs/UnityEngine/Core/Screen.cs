@@ -1,5 +1,5 @@
 // Stand-in for Unity's Screen (UnityEngine): the size of the simulated screen, a portrait phone
-// (1080 x 1920) unless SetResolution changes it.
+// (1080 x 1920).
 namespace UnityEngine
 {
     public static class Screen

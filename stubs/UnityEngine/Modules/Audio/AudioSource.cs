@@ -1,10 +1,9 @@
 // Stand-in for Unity's AudioSource (UnityEngine): plays clips on a clock of its own, with no
 // sound. The clock runs in unscaled time times `pitch` while the source is not paused; a clip
-// that does not loop ends after its length on that clock (length / pitch seconds), and so does
-// each PlayOneShot. isPlaying is true while the clip or a one-shot is still sounding. With
-// playOnAwake the clip starts when the source is enabled.
+// that does not loop ends after its length on that clock (length / pitch seconds). isPlaying is
+// true while the clip is still sounding. With playOnAwake the clip starts when the source is
+// enabled.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -29,10 +28,6 @@ namespace UnityEngine
         // Clock reading when the clip started (NaN when the clip is not playing).
         [NonSerialized]
         private float _clipStart = float.NaN;
-
-        // Clock readings at which the one-shots still sounding will end.
-        [NonSerialized]
-        private List<float> _oneShotEnds = new List<float>();
 
         public AudioClip clip { get; set; }
 
@@ -83,9 +78,7 @@ namespace UnityEngine
                 {
                     return false;
                 }
-                float now = Clock();
-                _oneShotEnds.RemoveAll(end => end <= now);
-                return ClipSounding(now) || _oneShotEnds.Count > 0;
+                return ClipSounding(Clock());
             }
         }
 
@@ -98,17 +91,6 @@ namespace UnityEngine
             }
             Run();
             _clipStart = Clock();
-        }
-
-        // Plays the clip once more over whatever plays; volumeScale is relative to volume.
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
-        {
-            if (clip == null || !isActiveAndEnabled)
-            {
-                return;
-            }
-            Run();
-            _oneShotEnds.Add(Clock() + clip.length);
         }
 
         public void Pause()
@@ -130,7 +112,6 @@ namespace UnityEngine
         public void Stop()
         {
             _clipStart = float.NaN;
-            _oneShotEnds.Clear();
             _paused = false;
             Rebase();
             _runningSince = float.NaN;

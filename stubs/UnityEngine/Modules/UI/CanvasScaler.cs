@@ -8,7 +8,6 @@ namespace UnityEngine.UI
         {
             ConstantPixelSize,
             ScaleWithScreenSize,
-            ConstantPhysicalSize,
         }
 
         public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
