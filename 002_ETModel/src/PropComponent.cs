@@ -767,10 +767,6 @@ namespace ETModel
             // The "LinkLine" sprite hangs under this component's object; Update lays it out
             // between the last two collected props.
             var line = await Game.AAComponent.Instantiate("LinkLine", GameObject.transform).ToEtTask();
-            if (!line)
-            {
-                return;
-            }
             // A round that ended while the line loaded gets no line.
             if (!canDrawLink)
             {

@@ -66,7 +66,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         }
     }
 
-    public struct AsyncOperationHandle : IEnumerator, IEquatable<AsyncOperationHandle>
+    public struct AsyncOperationHandle : IEnumerator
     {
         internal readonly OperationState Operation;
 
@@ -86,15 +86,9 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         void IEnumerator.Reset()
         {
         }
-
-        public bool Equals(AsyncOperationHandle other) => Operation == other.Operation;
-
-        public override bool Equals(object obj) => obj is AsyncOperationHandle other && Equals(other);
-
-        public override int GetHashCode() => Operation?.GetHashCode() ?? 0;
     }
 
-    public struct AsyncOperationHandle<TObject> : IEnumerator, IEquatable<AsyncOperationHandle<TObject>>
+    public struct AsyncOperationHandle<TObject> : IEnumerator
     {
         internal readonly OperationState Operation;
 
@@ -125,11 +119,5 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         void IEnumerator.Reset()
         {
         }
-
-        public bool Equals(AsyncOperationHandle<TObject> other) => Operation == other.Operation;
-
-        public override bool Equals(object obj) => obj is AsyncOperationHandle<TObject> other && Equals(other);
-
-        public override int GetHashCode() => Operation?.GetHashCode() ?? 0;
     }
 }

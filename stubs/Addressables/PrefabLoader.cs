@@ -195,7 +195,7 @@ namespace UnityEngine.AddressableAssets
                     {
                         return Enum.Parse(type, value.GetString(), true);
                     }
-                    return type == typeof(string) || type == typeof(object) ? value.GetString() : Implicit(value.GetString(), type);
+                    return type == typeof(string) || type == typeof(object) ? value.GetString() : CannotMake(value, type);
                 case JsonValueKind.Number:
                     if (type.IsEnum)
                     {
@@ -205,7 +205,7 @@ namespace UnityEngine.AddressableAssets
                     {
                         return System.Convert.ChangeType(value.GetDecimal(), type, CultureInfo.InvariantCulture);
                     }
-                    return Implicit(value.TryGetInt32(out int number) ? number : (object)value.GetSingle(), type);
+                    return CannotMake(value, type);
                 case JsonValueKind.Array:
                     return ConvertArray(value, type, context);
                 default:
@@ -267,16 +267,9 @@ namespace UnityEngine.AddressableAssets
             return constructor.Invoke(parameters.Select((p, i) => ConvertValue(items[i], p.ParameterType, context)).ToArray());
         }
 
-        // A value of any type with an implicit conversion from it.
-        private static object Implicit(object value, Type type)
+        private static object CannotMake(JsonElement value, Type type)
         {
-            MethodInfo conversion = type.GetMethods(BindingFlags.Public | BindingFlags.Static)
-                .FirstOrDefault(x => x.Name == "op_Implicit" && x.ReturnType == type && x.GetParameters()[0].ParameterType == value.GetType());
-            if (conversion == null)
-            {
-                throw new InvalidOperationException($"'{value}' cannot make a {type.Name}");
-            }
-            return conversion.Invoke(null, new[] { value });
+            throw new InvalidOperationException($"'{value}' cannot make a {type.Name}");
         }
 
         private static object ResolveRef(string path, string typeName, Type type, Context context)
