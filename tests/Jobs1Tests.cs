@@ -129,5 +129,26 @@ namespace Tests
             Assert.Equal(Mathf.Max(1, count * 12 / 100).ToString(), GameObject.Find("target1Text").GetComponent<Text>().text);
             Assert.Equal((count * 60 / 100).ToString(), GameObject.Find("target3Text").GetComponent<Text>().text);
         }
+
+        [Fact]
+        public void Level_props_take_the_levels_rarity_the_folder_of_their_roll_band_and_need_no_bonus_text()
+        {
+            // Level 2, whose scattered props all roll into the second band.
+            LevelConfig level = Game.Scene.GetComponent<ConfigComponent>().GetAll<LevelConfig>().Cast<LevelConfig>().First(c => c.Id == 2);
+            level.edgeRatioArr = new[] { 99, -1, -1, -1, -1 };
+            Entity<PlayerEt>().playerDt.levelThis = 2;
+            Run("click mTapArea", "wait 2s");
+
+            PropP[] scattered = GameObject.Find("frag : 5").GetComponentsInChildren<PropP>();
+            Assert.True(scattered.Length > 5);
+            Assert.All(scattered, p => Assert.Equal(3, p.GetComponent<PolygonCollider2D>()?.points.Length));
+            Assert.All(UnityEngine.Object.FindObjectsOfType<PropP>(), p => Assert.Equal(level.rarityWeightArr, p.rarityTypeArr.Select(r => r.weight)));
+            SpriteShapePropP shape = UnityEngine.Object.FindObjectsOfType<SpriteShapePropP>().Single();
+            Assert.Equal(level.rarityWeightArr, shape.rarityTypeArr.Select(r => r.weight));
+
+            // A prop without its bonus text still sets up its look.
+            shape.bonusAmountText = null;
+            Assert.True(shape.InitBySettings());
+        }
     }
 }

@@ -87,6 +87,17 @@ namespace Tests
             Assert.Equal(2, loc.stringCaches.Count(c => c.Key.Item3 == 11));
             Run("key Y", "wait 5");
             Assert.Equal("Tap to start", Text("tapText"));
+
+            // Two lookups of one string at once both get it, and a switch while they wait
+            // keeps it under the language it was asked in.
+            string[] both = new string[2];
+            async ETVoid Both(int i) => both[i] = await loc.ExcelIDGetLocalizedString(9, LocalEditorHelperType.RuntimeString);
+            Both(0).Coroutine();
+            Both(1).Coroutine();
+            Run("key Y", "wait 5");
+            Assert.NotNull(both[1]);
+            Assert.Equal(both[0], both[1]);
+            Assert.Equal(("en", both[0]), loc.stringCaches.Where(c => c.Key.Item3 == 9).Select(c => (c.Key.Item1.name, c.Value)).Single());
         }
 
         [Fact]
@@ -126,7 +137,7 @@ namespace Tests
         [Fact]
         public void Quit_in_a_level_logs_its_stats_saves_and_closes_the_game()
         {
-            Run("click mTapArea", "wait 5s");
+            Run("click mTapArea", "wait 7s");
             string log = Log(host.Quit);
             Assert.Contains("[FB] fb_mobile_level_end {fb_level=1, fb_description=退出", log);
             Assert.NotNull(Pref("ETModel.Common.PlayerData_"));

@@ -33,6 +33,12 @@ namespace Tests
             builders.Free(new StringBuilder("left over"));
             Assert.Equal(0, builders.AllocateAndClear().Length);
 
+            // ReturnAndFree gives the text and puts the builder back, emptied.
+            StringBuilder shared = StringBuilderPool.Allocate().Append("abc");
+            Assert.Equal("abc", StringBuilderPool.ReturnAndFree(shared));
+            Assert.Same(shared, StringBuilderPool.Allocate());
+            Assert.Equal(0, shared.Length);
+
             var watches = new ObjectPool<Stopwatch>(() => new Stopwatch(), 1);
             Stopwatch watch = Stopwatch.StartNew();
             watches.ClearAndFree(watch);

@@ -60,7 +60,7 @@ namespace ETModel
                 parent = GameObject.transform;
             }
 
-            return Addressables.InstantiateAsync(key, position, rotation, parent, true);
+            return Addressables.InstantiateAsync(key, position, rotation, parent, trackHandle);
         }
 
         /// <summary>

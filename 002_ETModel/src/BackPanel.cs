@@ -88,12 +88,12 @@ namespace ETModel
         private async void OnHome()
         {
             // Stats are logged only when FaceBookComponent and the player entity both exist, with
-            // the same 4 s threshold used on application quit.
+            // the same 6 s threshold used on application quit.
             if(Game.Scene.GetComponent<FaceBookComponent>(out FaceBookComponent faceBookComponent))
             {
                 if (Game.UnitComponent.GetEntity<PlayerEt>(out PlayerEt playerEt))
                 {
-                    if (Time.realtimeSinceStartup - playerEt.thislevelEventStats.timeStart < 4)
+                    if (Time.realtimeSinceStartup - playerEt.thislevelEventStats.timeStart < 6)
                     {
                         playerEt.LogLevelStatsEvent(EGameEnd.小于六秒退出);
                     }
@@ -119,7 +119,7 @@ namespace ETModel
             {
                 if (Game.UnitComponent.GetEntity<PlayerEt>(out PlayerEt playerEt))
                 {
-                    if (Time.realtimeSinceStartup - playerEt.thislevelEventStats.timeStart < 4)
+                    if (Time.realtimeSinceStartup - playerEt.thislevelEventStats.timeStart < 6)
                     {
                         playerEt.LogLevelStatsEvent(EGameEnd.小于六秒退出);
                     }

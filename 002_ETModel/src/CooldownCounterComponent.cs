@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 namespace ETModel
 {
@@ -81,7 +82,8 @@ namespace ETModel
                 it.timeCounter = Mathf.Max(0f,it.timeCounter - Time.deltaTime);
             }
 
-            foreach (var it in autoActionDict)
+            // A copy, so an action may add or remove timers while they are run.
+            foreach (var it in autoActionDict.ToArray())
             {
                 var group = it.Value;
                 group.timeCounter = Mathf.Max(0f, group.timeCounter - Time.deltaTime);
@@ -140,11 +142,15 @@ namespace ETModel
             extraKey = typeof(T).ToString() + "_" + extraKey;
 
             // The existing group is returned unchanged, and the new time and action are ignored.
-            // An entry removed earlier in the same frame still counts as existing here.
+            // An entry waiting for removal is replaced, and its removal dropped.
             if (actionDict.TryGetValue((extraKey, id), out var timeEvent))
             {
-                Log.Error("已经存在相同的action<T>了： " + extraKey);
-                return timeEvent;
+                if (!toRemove.Contains(((extraKey, id), 1)))
+                {
+                    Log.Error("已经存在相同的action<T>了： " + extraKey);
+                    return timeEvent;
+                }
+                toRemove = new Queue<((string, long), int)>(toRemove.Where(x => x != ((extraKey, id), 1)));
             }
             var timeDelegateGroup = new TimeDelegateGroup()
             {
@@ -153,7 +159,7 @@ namespace ETModel
                 defaultTime = time,
                 repeatCount = repeatCount,
             };
-            actionDict.Add((extraKey, id), timeDelegateGroup);
+            actionDict[(extraKey, id)] = timeDelegateGroup;
             return timeDelegateGroup;
         }
 
@@ -254,8 +260,12 @@ namespace ETModel
             var key = (extraKey, id);
             if (autoActionDict.TryGetValue(key, out var timeEvent))
             {
-                Log.Error("已经存在相同的action<T>了： " + extraKey);
-                return timeEvent;
+                if (!toRemove.Contains((key, 0)))
+                {
+                    Log.Error("已经存在相同的action<T>了： " + extraKey);
+                    return timeEvent;
+                }
+                toRemove = new Queue<((string, long), int)>(toRemove.Where(x => x != (key, 0)));
             }
             var timeDelegateGroup = new TimeDelegateGroup()
             {
@@ -264,7 +274,7 @@ namespace ETModel
                 defaultTime = time,
                 repeatCount = repeatCount,
             };
-            autoActionDict.Add(key, timeDelegateGroup);
+            autoActionDict[key] = timeDelegateGroup;
             return timeDelegateGroup;
         }
         /// <summary>

@@ -20,6 +20,7 @@ namespace ETModel
         {
             eveDict.Clear();
             eveDict2.Clear();
+            keysDict.Clear();
             base.Dispose();
         }
 

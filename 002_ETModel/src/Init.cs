@@ -157,7 +157,11 @@ namespace ETModel
                 }
 
                 LocalizationComponent loc = Game.Scene.GetComponent<LocalizationComponent>();
-                loc.ChangeLanguage(languageIndex);
+                // Startup adds the component late; a press before that changes nothing.
+                if (loc)
+                {
+                    loc.ChangeLanguage(languageIndex);
+                }
             }
 
             OneThreadSynchronizationContext.Instance.Update();
@@ -185,9 +189,9 @@ namespace ETModel
                 {
                     if (Game.UnitComponent.GetEntity<PlayerEt>(out PlayerEt playerEt))
                     {
-                        // Only during a level: quitting within 4 s of the level start (real time)
+                        // Only during a level: quitting within 6 s of the level start (real time)
                         // logs the early-quit reason, otherwise the plain quit reason.
-                        if (Time.realtimeSinceStartup - playerEt.thislevelEventStats.timeStart < 4)
+                        if (Time.realtimeSinceStartup - playerEt.thislevelEventStats.timeStart < 6)
                         {
                             playerEt.LogLevelStatsEvent(EGameEnd.小于六秒退出);
                         }

@@ -212,7 +212,7 @@ namespace ETModel
             {
                 // Space launches without the throttle or the rapid-tap record. It passes the last
                 // tap's event data, which stays null until the first tap.
-                if (Input.GetKeyDown(KeyCode.Space))
+                if (Input.GetKeyDown(KeyCode.Space) && playerEt)
                 {
                     _isDown = true;
                     OnPointerUp(_pointerEventData);
@@ -228,7 +228,7 @@ namespace ETModel
 
             // The dot is hidden every frame and shown again only when the cast hits.
             inputDot1.gameObject.SetActive(false);
-            if (playerEt.playerDt.levelThis <= 100)
+            if (playerEt && playerEt.playerDt.levelThis <= 100)
             {
                 if (Game.UnitComponent.GetEntity<PlayerUnitEt>(out PlayerUnitEt playerUnitEt))
                 {

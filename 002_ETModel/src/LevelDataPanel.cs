@@ -77,12 +77,18 @@ namespace ETModel
                         await UniTask.Delay(TimeSpan.FromSeconds(3));
                     }
                 }
-                if (Game.UnitComponent.GetEntity<PlayerUnitEt>(out var pUnit))
+                // A panel disposed during the waits shows no hint.
+                if (this && Game.UnitComponent.GetEntity<PlayerUnitEt>(out var pUnit))
                 {
                     // The hint is spawned under the panel parent's parent, outside this panel's
                     // own hierarchy, so Dispose destroys it explicitly.
                     var param = new InstantiationParameters(this.Parent.GameObject.transform.parent, false);
                     var att = await Game.AAComponent.Instantiate("UI_Tutorial", param, true).ToEtTask();
+                    if (!this)
+                    {
+                        Game.Destroy(att);
+                        return;
+                    }
                     ui_TutorialAnim = att.GetComponent<UI_TutorialAnim>();
                     (ui_TutorialAnim.transform as RectTransform).anchoredPosition = (pUnit.CurWeapon.GameObject.transform.position + new Vector3(-100, 0, 0));
                     ui_TutorialAnim?.PlayAnim();
@@ -378,10 +384,12 @@ namespace ETModel
             target1rect.gameObject.SetActive(true);
             // After each await the panel may already be disposed.
             await UniTask.Delay(TimeSpan.FromSeconds(0.1f));
+            if (!this) return;
             var target2rect = this.target2Text.gameObject.transform.parent as RectTransform;
             target2rect.anchoredPosition = new Vector2(pos2, 0);
             target2rect.gameObject.SetActive(true);
             await UniTask.Delay(TimeSpan.FromSeconds(0.1f));
+            if (!this) return;
             var target3rect = this.target3Text.gameObject.transform.parent as RectTransform;
             target3rect.anchoredPosition = new Vector2(pos3, 0);
             target3rect.gameObject.SetActive(true);
@@ -395,13 +403,14 @@ namespace ETModel
                 return;
             }
             Game.Scene.GetComponent<AudioComponent>()?.PlayEnegySliderSound(((float)dt.maxComboCount / (float)countArr[3]));
-            this.isPlayingTween2 = true;
             // Resetting the threshold here makes the next energy change take the direct-assignment
             // path.
             dt.enegyThreshold = 0;
             if (Game.UnitComponent.GetEntity<PlayerEt>(out var pl))
             {
                 this._valuetween2?.Kill();
+                // Set only with the tween whose OnKill clears it.
+                this.isPlayingTween2 = true;
                 this._valuetween2 = this.mStarSlider.DOValue(((float)dt.maxComboCount / (float)countArr[3]), 0.17f).SetEase(Ease.InFlash).OnKill(() =>
                 {
                     this.isPlayingTween2 = false;

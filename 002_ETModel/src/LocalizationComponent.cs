@@ -111,10 +111,12 @@ namespace ETModel
 
             if (idDict.TryGetValue(keyIdInExcel, out var key))
             {
-                // Item2 is the entry key within that table. Only successful lookups are cached.
+                // Item2 is the entry key within that table. Only successful lookups are cached,
+                // under the locale they were asked in.
+                var locale = LocalizationSettings.SelectedLocale;
                 var result = await LocalizationSettings.StringDatabase.GetLocalizedString(helperTypeString, key.Item2).ToEtTask();
                 //添加缓存并返回
-                stringCaches.Add((LocalizationSettings.SelectedLocale, helperTypeString, keyIdInExcel), result);
+                stringCaches[(locale, helperTypeString, keyIdInExcel)] = result;
                 return result;
             }
 

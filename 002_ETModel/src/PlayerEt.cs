@@ -68,8 +68,8 @@ namespace ETModel
 			thislevelEventStats.highCombo = playerUnitDt.maxComboCount;
 			// Rounds down to 10-second buckets, so 37.4 s becomes 30.
 			thislevelEventStats.timeSection = Mathf.FloorToInt(Mathf.Max(0, thislevelEventStats.timeEnd - thislevelEventStats.timeStart) / 10) * 10;
-			// Accuracy in 20% steps: 7 hits from 10 shots gives floor(3.5) × 20 = 60.
-			thislevelEventStats.accuracy = Mathf.FloorToInt((float)thislevelEventStats.hitAmount / (float)thislevelEventStats.fireAmount * 5) * 20;
+			// Accuracy in 20% steps: 7 hits from 10 shots gives floor(3.5) × 20 = 60; no shots give 0.
+			thislevelEventStats.accuracy = thislevelEventStats.fireAmount == 0 ? 0 : Mathf.FloorToInt((float)thislevelEventStats.hitAmount / (float)thislevelEventStats.fireAmount * 5) * 20;
 			var self = this;
 			if (Game.Scene.GetComponent<FaceBookComponent>(out var fb))
 			{

@@ -62,6 +62,7 @@ namespace ETModel
                 var?.Dispose();
             }
             weaponEtList.Clear();
+            Game.DestroyUnityObject(lineRenderMat);
             lineRenderMat = null;
             weapon1 = null;
             weapon2 = null;
@@ -222,17 +223,17 @@ namespace ETModel
                 Random.Range(-shakeOffet, shakeOffet);
                 var offset = Random.Range(4.5f, 5.5f);
                 lineRenderMat.SetColor("_HdrColor", ColorHelper.RandomRanngeColor(0.5f, 1, offset));
-                // Vector3.Angle is unsigned (0–180), so the direction is flipped by parity of
-                // curIndex so that the hinge faces the same way after a swap.
+                // The signed angle from +x to the line between the weapons; the direction is
+                // flipped by parity of curIndex so that the hinge faces the same way after a swap.
                 if (curIndex % 2 == 0)
                 {
-                    float ang = Vector3.Angle(-weaponBias.normalized, Vector3.right);
+                    float ang = Vector2.SignedAngle(Vector2.right, -weaponBias.normalized);
                     hingeCol.transform.rotation = Quaternion.AngleAxis((ang),
                         new Vector3(0f, 0f, 1f));
                 }
                 else
                 {
-                    float ang = Vector3.Angle(weaponBias.normalized, Vector3.right);
+                    float ang = Vector2.SignedAngle(Vector2.right, weaponBias.normalized);
                     hingeCol.transform.rotation = Quaternion.AngleAxis((ang),
                         new Vector3(0f, 0f, 1f));
                 }
@@ -420,6 +421,11 @@ namespace ETModel
             // The award runs 250 ms later, so comboCount is read again after the wait and may have
             // changed.
             await UniRx.Async.UniTask.Delay(250);//在这等250毫秒
+            // A rig disposed meanwhile has no weapons left to credit.
+            if (!this)
+            {
+                return;
+            }
             if (timeOffset < 2f && weapon.playerUnitDt.comboCount >= 1)
             {
                 // Bonus = max(0, b0 + b1*combo). With b0=5, b1=2 and combo 3 this is 11, added to
@@ -482,7 +488,11 @@ namespace ETModel
                 }
             }
             OnWeaponBack(ishited);
-            bfiring = false;
+            // A shot started during the third phase holds the lock and is still firing.
+            if (!bChangeWeaponLock)
+            {
+                bfiring = false;
+            }
         }
 
         private bool hitStarRecently = false;

@@ -72,7 +72,7 @@ namespace ETModel
             rb = this.GameObject.GetComponent<Rigidbody2D>();
             _playerUnitEt = this.GetParent<PlayerUnitEt>();
             _playerEt = Game.UnitComponent.GetEntity<PlayerEt>();
-            trigger = this.GameObject.GetComponentInChildren<CircleCollider2D>();
+            trigger = Array.Find(this.GameObject.GetComponentsInChildren<CircleCollider2D>(), x => x != col);
             GameObject.AddComponent<ObservableCollision2DTrigger>().OnCollisionEnter2DAsObservable().Subscribe(col => { this.OnCollisionEnter2D(col).Coroutine(); }).AddTo(GameObject);
             this.GameObject.AddComponent<ObservableTrigger2DTrigger>().OnTriggerEnter2DAsObservable().Subscribe(collider => { this.OnTriggernEnter2D(collider).Coroutine(); }).AddTo(GameObject);
             // Subscriptions are keyed by InstanceId, and Dispose removes them all with UnSubAll.
@@ -161,9 +161,9 @@ namespace ETModel
                                 {
                                     hdrColor.a = 0.25f;
                                     sub.GetComponent<ParticleSystem>().startColor = hdrColor;
+                                    sub.gameObject.SetActive(true);
                                 }
                                 xx.gameObject.transform.localScale = new Vector3(4, 4, 1);
-                                sub.gameObject.SetActive(true);
                                 xx.gameObject.SetActive(true);
                             }
                         }
@@ -281,9 +281,9 @@ namespace ETModel
                             {
                                 hdrColor.a = 0.25f;
                                 sub.GetComponent<ParticleSystem>().startColor = hdrColor;
+                                sub.gameObject.SetActive(true);
                             }
                             xx.gameObject.transform.localScale = new Vector3(4, 4, 1);
-                            sub.gameObject.SetActive(true);
                             xx.gameObject.SetActive(true);
                         }
                     }
@@ -408,9 +408,9 @@ namespace ETModel
                     {
                         hdrColor.a = 0.25f;
                         sub.GetComponent<ParticleSystem>().startColor = hdrColor;
+                        sub.gameObject.SetActive(true);
                     }
                     xx.gameObject.transform.localScale = new Vector3(4, 4, 1);
-                    sub.gameObject.SetActive(true);
                     xx.gameObject.SetActive(true);
                 }
             }

@@ -541,7 +541,7 @@ namespace ETModel
                         }
                         else if (propIndex > levelCfg.edgeRatioArr[1])
                         {
-                            propIndex = 0;
+                            propIndex = 1;
                         }
                         else if (propIndex > levelCfg.edgeRatioArr[2])
                         {
@@ -598,7 +598,7 @@ namespace ETModel
                             }
                             else if (propIndex > levelCfg.edgeRatioArr[1])
                             {
-                                propIndex = 0;
+                                propIndex = 1;
                             }
                             else if (propIndex > levelCfg.edgeRatioArr[2])
                             {

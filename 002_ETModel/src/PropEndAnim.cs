@@ -37,6 +37,8 @@ namespace ETModel
             }
 
             await UniTask.Delay(TimeSpan.FromSeconds(delay));
+            // Destroyed while waiting: OnDestroy has already killed what there was.
+            if (!this) return;
 
             for (var i = spriteRendererList.Count-1; i >= 0; i--)
             {
@@ -53,6 +55,7 @@ namespace ETModel
 
 
                 await UniTask.Delay(TimeSpan.FromSeconds(0.3f));
+                if (!this) return;
             }
 
         }

@@ -125,7 +125,7 @@ namespace ETModel
                 // In this branch only the first five entries take their weight from the level
                 // config, matched by index, so the array order must follow the level's weight
                 // order. Entries past index 4 keep their inspector weights.
-                if (!isRndRarity)
+                if (isRndRarity)
                 {
                     for (int i = 0; i < this.rarityTypeArr.Length; i++)
                     {
@@ -143,9 +143,12 @@ namespace ETModel
                 // The reward is the rarity's integer enum value times the level energy ratio,
                 // rounded down: value 3 with ratio 1.5 gives 4.
                 rewardAmount                 = Mathf.FloorToInt((int)generatedRarityType * levelConfig.propEnegyRatio);
-                // Needs bonusAmountText, which Awake fills only when a canvas holding
-                // mBonusAmountText was found.
-                bonusAmountText.text = rewardAmount.ToString();
+                // bonusAmountText is filled by Awake only when a canvas holding mBonusAmountText
+                // was found.
+                if (bonusAmountText)
+                {
+                    bonusAmountText.text = rewardAmount.ToString();
+                }
                 if (isRndRotate)
                 {
                     // The angle is drawn in degrees around Z between rndAngleRange.x and .y; the

@@ -143,7 +143,7 @@ namespace ETModel
             if (playerEt)
             {
                 var levelConfig = playerEt.levelCfg;
-                if (!isRndRarity)
+                if (isRndRarity)
                 {
                     // Every entry copies the level weight with the same index, with no cap at
                     // five, so rarityWeightArr must be at least as long as rarityTypeArr.
@@ -160,7 +160,10 @@ namespace ETModel
                 // The reward is the rarity's integer enum value times the level energy ratio,
                 // rounded down: value 2 with ratio 2.4 gives 4.
                 rewardAmount                 = Mathf.FloorToInt((int)generatedRarityType * levelConfig.propEnegyRatio);
-                bonusAmountText.text = rewardAmount.ToString();
+                if (bonusAmountText)
+                {
+                    bonusAmountText.text = rewardAmount.ToString();
+                }
                 // The angle is drawn in degrees around Z between rndAngleRange.x and .y.
                 if (isRndRotate)
                 {

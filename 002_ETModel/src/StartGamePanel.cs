@@ -96,6 +96,11 @@ namespace ETModel
 	            if (x.Result)
 	            {
 		            titleGo = x.Result.transform;
+		            // A panel disposed before the load completed destroys the title here.
+		            if (IsDisposed)
+		            {
+			            Game.Destroy(x.Result);
+		            }
 	            }
             };
 

@@ -100,7 +100,7 @@ namespace ETModel
             {
                 DOTween.Kill(_tween);
             }
-            DOTween.To(() => distance, x => distance = x, 0, 1);
+            _tween = DOTween.To(() => distance, x => distance = x, 0, 1);
         }
         // Update is called once per frame
         public void LateUpdate()

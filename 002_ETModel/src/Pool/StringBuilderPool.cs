@@ -19,6 +19,7 @@ namespace ETModel.Pool
 		public static string ReturnAndFree(StringBuilder builder)
 		{
 			string result = builder.ToString();
+			Free(builder);
 			return result;
 		}
 	}
