@@ -13,7 +13,7 @@ namespace ETHotfix.Pool
     public static class SharedPoolExtensions
     {
         /// <summary>
-        /// 0x200 is 512. The checks below repeat this value as a literal, so change them together.
+        /// 0x200 is 512.
         /// </summary>
         private const int Threshold = 0x200;
 
@@ -65,23 +65,23 @@ namespace ETHotfix.Pool
 
         public static Stack<T> AllocateAndClear<T>(this ObjectPool<Stack<T>> pool)
         {
-            Stack<T> local = pool.Allocate();
-            local.Clear();
-            return local;
+            Stack<T> stack = pool.Allocate();
+            stack.Clear();
+            return stack;
         }
 
         public static Queue<T> AllocateAndClear<T>(this ObjectPool<Queue<T>> pool)
         {
-            Queue<T> local = pool.Allocate();
-            local.Clear();
-            return local;
+            Queue<T> queue = pool.Allocate();
+            queue.Clear();
+            return queue;
         }
 
         public static HashSet<T> AllocateAndClear<T>(this ObjectPool<HashSet<T>> pool)
         {
-            HashSet<T> local = pool.Allocate();
-            local.Clear();
-            return local;
+            HashSet<T> set = pool.Allocate();
+            set.Clear();
+            return set;
         }
 
         public static Dictionary<TKey, TValue> AllocateAndClear<TKey, TValue>(this ObjectPool<Dictionary<TKey, TValue>> pool)
@@ -93,9 +93,9 @@ namespace ETHotfix.Pool
 
         public static List<T> AllocateAndClear<T>(this ObjectPool<List<T>> pool)
         {
-            List<T> local = pool.Allocate();
-            local.Clear();
-            return local;
+            List<T> list = pool.Allocate();
+            list.Clear();
+            return list;
         }
 
         public static void ClearAndFree(this ObjectPool<StringBuilder> pool, StringBuilder sb)
@@ -107,9 +107,9 @@ namespace ETHotfix.Pool
                 sb.Clear();
                 // A builder that grew to 10,000 chars is cut back to 512 before pooling, so the
                 // pool does not hold large buffers.
-                if (sb.Capacity > 0x200)
+                if (sb.Capacity > Threshold)
                 {
-                    sb.Capacity = 0x200;
+                    sb.Capacity = Threshold;
                 }
                 pool.Free(sb);
             }
@@ -132,7 +132,7 @@ namespace ETHotfix.Pool
                 // trimmed, one that held 512 is kept as is.
                 int count = set.Count;
                 set.Clear();
-                if (count > 0x200)
+                if (count > Threshold)
                 {
                     set.TrimExcess();
                 }
@@ -140,31 +140,31 @@ namespace ETHotfix.Pool
             }
         }
 
-        public static void ClearAndFree<T>(this ObjectPool<Stack<T>> pool, Stack<T> set)
+        public static void ClearAndFree<T>(this ObjectPool<Stack<T>> pool, Stack<T> stack)
         {
-            if (set != null)
+            if (stack != null)
             {
-                int count = set.Count;
-                set.Clear();
-                if (count > 0x200)
+                int count = stack.Count;
+                stack.Clear();
+                if (count > Threshold)
                 {
-                    set.TrimExcess();
+                    stack.TrimExcess();
                 }
-                pool.Free(set);
+                pool.Free(stack);
             }
         }
 
-        public static void ClearAndFree<T>(this ObjectPool<Queue<T>> pool, Queue<T> set)
+        public static void ClearAndFree<T>(this ObjectPool<Queue<T>> pool, Queue<T> queue)
         {
-            if (set != null)
+            if (queue != null)
             {
-                int count = set.Count;
-                set.Clear();
-                if (count > 0x200)
+                int count = queue.Count;
+                queue.Clear();
+                if (count > Threshold)
                 {
-                    set.TrimExcess();
+                    queue.TrimExcess();
                 }
-                pool.Free(set);
+                pool.Free(queue);
             }
         }
 
@@ -174,7 +174,7 @@ namespace ETHotfix.Pool
             {
                 // A map with over 512 entries is handed to ForgetTrackedObject uncleared instead
                 // of going back through Free.
-                if (map.Count > 0x200)
+                if (map.Count > Threshold)
                 {
                     pool.ForgetTrackedObject(map, null);
                 }
@@ -192,9 +192,9 @@ namespace ETHotfix.Pool
             {
                 // Clear first: setting Capacity below Count throws ArgumentOutOfRangeException.
                 list.Clear();
-                if (list.Capacity > 0x200)
+                if (list.Capacity > Threshold)
                 {
-                    list.Capacity = 0x200;
+                    list.Capacity = Threshold;
                 }
                 pool.Free(list);
             }

@@ -11,15 +11,12 @@ namespace ETHotfix.Pool
         /// </summary>
         public static StringBuilder Allocate()
         {
-            ObjectPool<StringBuilder> objPool = SharedPools.Default<StringBuilder>();
-
-            return objPool.AllocateAndClear();
+            return SharedPools.Default<StringBuilder>().AllocateAndClear();
         }
 
         public static void Free(StringBuilder builder)
         {
-            ObjectPool<StringBuilder> objPool = SharedPools.Default<StringBuilder>();
-            objPool.ClearAndFree(builder);
+            SharedPools.Default<StringBuilder>().ClearAndFree(builder);
         }
 
         public static string ReturnAndFree(StringBuilder builder)

@@ -168,30 +168,30 @@ namespace ETModel.Pool
             pool.Free(set);
         }
 
-        public static void ClearAndFree<T>(this ObjectPool<Stack<T>> pool, Stack<T> set)
+        public static void ClearAndFree<T>(this ObjectPool<Stack<T>> pool, Stack<T> stack)
         {
-            if (set == null)
+            if (stack == null)
                 return;
-            var count = set.Count;
-            set.Clear();
+            var count = stack.Count;
+            stack.Clear();
             if (count > Threshold)
             {
-                set.TrimExcess();
+                stack.TrimExcess();
             }
-            pool.Free(set);
+            pool.Free(stack);
         }
 
-        public static void ClearAndFree<T>(this ObjectPool<Queue<T>> pool, Queue<T> set)
+        public static void ClearAndFree<T>(this ObjectPool<Queue<T>> pool, Queue<T> queue)
         {
-            if (set == null)
+            if (queue == null)
                 return;
-            var count = set.Count;
-            set.Clear();
+            var count = queue.Count;
+            queue.Clear();
             if (count > Threshold)
             {
-                set.TrimExcess();
+                queue.TrimExcess();
             }
-            pool.Free(set);
+            pool.Free(queue);
         }
 
         public static void ClearAndFree<TKey, TValue>(this ObjectPool<Dictionary<TKey, TValue>> pool, Dictionary<TKey, TValue> map)
