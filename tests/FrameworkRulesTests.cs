@@ -1,4 +1,4 @@
-// Rules of the framework parts the jobs rest on, in a reset world that is not booted: the delegate
+// Rules of the framework parts the game rests on, in a reset world that is not booted: the delegate
 // bus, the cooldown counters, UnitComponent, the ETTask builders, injection and the helpers.
 using System;
 using System.Reflection;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class Jobs2HelperTests : GameFixture
+    public class HelperTests : GameFixture
     {
         [Fact]
         public void Colours_conversions_shared_builders_and_loads_through_AAComponent_work_in_the_game()

@@ -1,4 +1,4 @@
-// One test a job, each run through the booted game as Host drives it: props and culling, language,
+// One test each, run through the booted game as Host drives it: props and culling, language,
 // saving, quitting, analytics, cooldowns, UI windows, effects, the camera and the boot redirect.
 using System;
 using System.IO;
@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    public class Jobs2Tests : GameFixture
+    public class GameSystemsTests : GameFixture
     {
         static string Text(string name) => GameHost.Find(name).GetComponent<Text>().text;
 
