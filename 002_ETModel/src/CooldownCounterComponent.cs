@@ -204,7 +204,7 @@ namespace ETModel
                     }
                     else
                     {
-                        toRemove.Enqueue((((extraKey, id)), 1));
+                        toRemove.Enqueue(((extraKey, id), 1));
                     }
                     return true;
                 }
@@ -238,7 +238,7 @@ namespace ETModel
             if (actionDict.TryGetValue((extraKey, id), out var timeEvent))
             {
                 Log.Error("已经存在相同的action<T>了： " + extraKey);
-                toRemove.Enqueue((((extraKey, id)), 1));
+                toRemove.Enqueue(((extraKey, id), 1));
             }
         }
 
@@ -288,7 +288,7 @@ namespace ETModel
             var key = (extraKey, id);
             if (autoActionDict.TryGetValue(key, out var timeEvent))
             {
-                toRemove.Enqueue(((key, 0)));
+                toRemove.Enqueue((key, 0));
             }
         }
         /// <summary>

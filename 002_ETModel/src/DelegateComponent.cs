@@ -36,8 +36,7 @@ namespace ETModel
                 targerId = 0;
             }
 
-            var notNull = eveDict.TryGetValue((extraKey, targerId), out var dictionary);
-            if (notNull)
+            if (eveDict.TryGetValue((extraKey, targerId), out var dictionary))
             {
                 // Dictionary.Add throws if this subscriber already holds a callback for this key
                 // and target.
@@ -49,8 +48,7 @@ namespace ETModel
                 eveDict.Add((extraKey, targerId), dictionary);
             }
 
-            var notNull2 = keysDict.TryGetValue(compId, out var set);
-            if (notNull2)
+            if (keysDict.TryGetValue(compId, out var set))
             {
                 set.Add((extraKey, targerId));
             }
@@ -162,8 +160,7 @@ namespace ETModel
             }
 
             // Parameterless keys are used as given, without a type prefix.
-            var notNull = eveDict2.TryGetValue((key, targerId), out var dictionary);
-            if (notNull)
+            if (eveDict2.TryGetValue((key, targerId), out var dictionary))
             {
                 dictionary.Add(compId, action);
             }
@@ -173,8 +170,7 @@ namespace ETModel
                 eveDict2.Add((key, targerId), dictionary);
             }
 
-            var notNull2 = keysDict.TryGetValue(compId, out var set);
-            if (notNull2)
+            if (keysDict.TryGetValue(compId, out var set))
             {
                 set.Add((key, targerId));
             }

@@ -37,7 +37,7 @@ namespace ETModel
             }
             else
             {
-                var instance = await Game.AAComponent.LoadScene("Scene_Map").ToEtTask();
+                await Game.AAComponent.LoadScene("Scene_Map").ToEtTask();
                 var playerUnitGo = await Game.AAComponent.InstantiateDontDestroy("PlayerUnit").ToEtTask();
                 playerUnitEt = ComponentFactory.Create<PlayerUnitEt, GameObject>(playerUnitGo);
                 Game.Scene.GetComponent<UnitComponent>().AddEntity(playerUnitEt);

@@ -60,7 +60,7 @@ namespace ETModel
             clickRecordList = null;
             if (ui_TutorialAnim != null)
             {
-                ETModel.Game.Destroy(ui_TutorialAnim.gameObject); ;
+                Game.Destroy(ui_TutorialAnim.gameObject);
             }
             ui_TutorialAnim = null;
         }

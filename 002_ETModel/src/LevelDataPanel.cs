@@ -375,9 +375,9 @@ namespace ETModel
             // Markers are placed as a fraction of the third target, offset by half the width, so a
             // centred pivot is assumed. With width 400 and targets 1, 3, 6 they land at about
             // -133, 0 and 200, and the third marker is always at the right edge.
-            float pos1 = (((float)countArr[1] / (float)countArr[3]) - 0.5f) * width;
-            float pos2 = ((float)countArr[2] / (float)countArr[3] - 0.5f) * width;
-            float pos3 = ((float)countArr[3] / (float)countArr[3] - 0.5f) * width;
+            float pos1 = ((float)countArr[1] / countArr[3] - 0.5f) * width;
+            float pos2 = ((float)countArr[2] / countArr[3] - 0.5f) * width;
+            float pos3 = ((float)countArr[3] / countArr[3] - 0.5f) * width;
             this.mStarSlider.gameObject.SetActive(true);
             var target1rect = this.target1Text.gameObject.transform.parent as RectTransform;
             target1rect.anchoredPosition = new Vector2(pos1, 0);
@@ -402,7 +402,7 @@ namespace ETModel
             {
                 return;
             }
-            Game.Scene.GetComponent<AudioComponent>()?.PlayEnegySliderSound(((float)dt.maxComboCount / (float)countArr[3]));
+            Game.Scene.GetComponent<AudioComponent>()?.PlayEnegySliderSound((float)dt.maxComboCount / countArr[3]);
             // Resetting the threshold here makes the next energy change take the direct-assignment
             // path.
             dt.enegyThreshold = 0;
@@ -411,7 +411,7 @@ namespace ETModel
                 this._valuetween2?.Kill();
                 // Set only with the tween whose OnKill clears it.
                 this.isPlayingTween2 = true;
-                this._valuetween2 = this.mStarSlider.DOValue(((float)dt.maxComboCount / (float)countArr[3]), 0.17f).SetEase(Ease.InFlash).OnKill(() =>
+                this._valuetween2 = this.mStarSlider.DOValue((float)dt.maxComboCount / countArr[3], 0.17f).SetEase(Ease.InFlash).OnKill(() =>
                 {
                     this.isPlayingTween2 = false;
                 });
@@ -439,7 +439,7 @@ namespace ETModel
                                 {
                                     starImg1.sprite = await Game.AAComponent.LoadAsset<Sprite>("mainMenu_Star").ToEtTask();
                                     starImg2.sprite = await Game.AAComponent.LoadAsset<Sprite>("mainMenu_Star").ToEtTask();
-                                    pl.playerUnitDt.starCount = 2; ;
+                                    pl.playerUnitDt.starCount = 2;
                                 }
                                 break;
                             case 3:
@@ -447,7 +447,7 @@ namespace ETModel
                                     starImg1.sprite = await Game.AAComponent.LoadAsset<Sprite>("mainMenu_Star").ToEtTask();
                                     starImg2.sprite = await Game.AAComponent.LoadAsset<Sprite>("mainMenu_Star").ToEtTask();
                                     starImg3.sprite = await Game.AAComponent.LoadAsset<Sprite>("mainMenu_Star").ToEtTask();
-                                    pl.playerUnitDt.starCount = 3; ;
+                                    pl.playerUnitDt.starCount = 3;
 
                                 }
                                 break;

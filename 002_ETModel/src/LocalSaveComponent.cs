@@ -58,15 +58,13 @@ namespace ETModel
                 {
                     var dataToBeDecoded = PlayerPrefs.GetString(extraKey);
                     var dataDecoded = EncryptHelper.AESDecrypt(dataToBeDecoded);
-                    var result = _DeSerialize<T>(dataDecoded);
-                    return result;
+                    return _DeSerialize<T>(dataDecoded);
                 }
                 else
                 {
                     var data = PlayerPrefs.GetString(extraKey);
 
-                    var result = _DeSerialize<T>(data);
-                    return result;
+                    return _DeSerialize<T>(data);
                 }
             }
             else //没有则从配置中读取
@@ -74,8 +72,7 @@ namespace ETModel
                 // Missing data falls back to the config default, which is not written to
                 // PlayerPrefs.
                 Log.DebugRed("New Data  " + typeof(T));
-                var inst = Game.Scene.GetComponent<ConfigComponent>().GetOne<T>();
-                return inst;
+                return Game.Scene.GetComponent<ConfigComponent>().GetOne<T>();
             }
         }
 

@@ -69,24 +69,23 @@ namespace ETModel
 			// Rounds down to 10-second buckets, so 37.4 s becomes 30.
 			thislevelEventStats.timeSection = Mathf.FloorToInt(Mathf.Max(0, thislevelEventStats.timeEnd - thislevelEventStats.timeStart) / 10) * 10;
 			// Accuracy in 20% steps: 7 hits from 10 shots gives floor(3.5) × 20 = 60; no shots give 0.
-			thislevelEventStats.accuracy = thislevelEventStats.fireAmount == 0 ? 0 : Mathf.FloorToInt((float)thislevelEventStats.hitAmount / (float)thislevelEventStats.fireAmount * 5) * 20;
-			var self = this;
+			thislevelEventStats.accuracy = thislevelEventStats.fireAmount == 0 ? 0 : Mathf.FloorToInt((float)thislevelEventStats.hitAmount / thislevelEventStats.fireAmount * 5) * 20;
 			if (Game.Scene.GetComponent<FaceBookComponent>(out var fb))
 			{
 				fb.LogAppEvent("fb_mobile_level_end", null,
 					new (string key, object value)[]
 					{
-					("fb_level", self.thislevelEventStats.level),
-					("fb_description",self.thislevelEventStats.eGameEnd),
-					("fb_time_section",self.thislevelEventStats.timeSection),
-					("fb_accuracy_section",self.thislevelEventStats.accuracy),
-					("fb_high_combo",self.thislevelEventStats.highCombo),
-					("fb_high_quick_combo",self.thislevelEventStats.highQuickCombo),
-					("fb_times_tried",self.thislevelEventStats.timesTried),
-					("fb_stars_collect",self.thislevelEventStats.starsCollect),
-					("fb_level_comp_stars",self.playerUnitDt.starCount),
-					("LS_fire_amount_section",Mathf.FloorToInt((float)self.thislevelEventStats.fireAmount / 10)*10),
-					("LS_hit_amount_section",Mathf.FloorToInt((float)self.thislevelEventStats.hitAmount / 10)*10),
+					("fb_level", thislevelEventStats.level),
+					("fb_description",thislevelEventStats.eGameEnd),
+					("fb_time_section",thislevelEventStats.timeSection),
+					("fb_accuracy_section",thislevelEventStats.accuracy),
+					("fb_high_combo",thislevelEventStats.highCombo),
+					("fb_high_quick_combo",thislevelEventStats.highQuickCombo),
+					("fb_times_tried",thislevelEventStats.timesTried),
+					("fb_stars_collect",thislevelEventStats.starsCollect),
+					("fb_level_comp_stars",playerUnitDt.starCount),
+					("LS_fire_amount_section",Mathf.FloorToInt((float)thislevelEventStats.fireAmount / 10)*10),
+					("LS_hit_amount_section",Mathf.FloorToInt((float)thislevelEventStats.hitAmount / 10)*10),
 					});
 			}
 		}

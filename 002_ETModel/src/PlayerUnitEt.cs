@@ -378,7 +378,6 @@ namespace ETModel
 
             var timeOffset = Time.realtimeSinceStartup - lastHitTime;
 
-            var self = this;
             var weapon = Game.UnitComponent.GetEntity<PlayerEt>();
             // A prop hit within 2 s of the last hit extends the combo. The value shown is
             // (combo-1)*10, e.g. combo 3 shows 20.
@@ -394,9 +393,9 @@ namespace ETModel
                 weapon.thislevelEventStats.highQuickCombo =
                     Mathf.Max(weapon.thislevelEventStats.highQuickCombo, weapon.playerUnitDt.comboCount);
 
-                if (self)
+                if (this)
                 {
-                    self.weaponEtList[self.curIndex]?
+                    weaponEtList[curIndex]?
                         .GetComponent<PlayerWeaponViewComponent>()?
                         .ShowComboInfo(weapon.playerUnitDt.comboCount, Mathf.Max(0, (weapon.playerUnitDt.comboCount - 1) * 10), true, isFar)
                         .Coroutine();
@@ -405,9 +404,9 @@ namespace ETModel
             }
             else
             {
-                if (self)
+                if (this)
                 {
-                    self.weaponEtList[self.curIndex]?
+                    weaponEtList[curIndex]?
                         .GetComponent<PlayerWeaponViewComponent>()?
                         .ShowComboInfo(weapon.playerUnitDt.comboCount, Mathf.Max(0, (weapon.playerUnitDt.comboCount - 1) * 10), false, isFar)
                         .Coroutine();

@@ -388,7 +388,7 @@ namespace ETModel
         /// Same effect setup as the inline black-hole callback: plays the sound, tints the burst,
         /// then hides the weapon.
         /// </summary>
-        void OnBlackHoleExplodeLoaded(UnityEngine.ResourceManagement.AsyncOperations.AsyncOperationHandle<GameObject> x)
+        void OnBlackHoleExplodeLoaded(AsyncOperationHandle<GameObject> x)
         {
             if (Game.UnitComponent.GetEntity<DiedAreaEt>(out var black) && Game.Scene.GetComponent<AudioComponent>(out var audio))
             {

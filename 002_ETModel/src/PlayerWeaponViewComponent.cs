@@ -12,17 +12,17 @@ namespace ETModel
     /// </summary>
     public class PlayerWeaponViewComponent : EtComponent
     {
-        [InjectUnityAttribute]
+        [InjectUnity]
         public Animator uI_ComboInfo;
 
-        [InjectUnityAttribute]
+        [InjectUnity]
         public Text collectText;
 
 
-        [InjectUnityAttribute]
+        [InjectUnity]
         public Text comboInfoText;
 
-        [InjectUnityAttribute]
+        [InjectUnity]
         public Slider strenthSlider;
 
         public void OnAwake()
@@ -56,7 +56,7 @@ namespace ETModel
         {
             if (isfar)
             {
-                this.comboInfoText.text = string.Format(await Game.Scene.GetComponent<LocalizationComponent>().ExcelIDGetLocalizedString(10, LocalEditorHelperType.RuntimeString), new object[0]);
+                this.comboInfoText.text = string.Format(await Game.Scene.GetComponent<LocalizationComponent>().ExcelIDGetLocalizedString(10, LocalEditorHelperType.RuntimeString));
                 this.uI_ComboInfo.Play("UI_ComboInfo");
             }
             else if (!hitStars)

@@ -708,7 +708,7 @@ namespace ETModel
                         
                         foreach (var f in starsArr)
                         {
-                            var vec = (Vector2)f.gameObject.transform.position - (Vector2) vector0;
+                            var vec = (Vector2)f.gameObject.transform.position - vector0;
                             if (vec.magnitude < commonCfg.starStarDistance)
                             {
                                 isConfilic = true;
@@ -722,7 +722,7 @@ namespace ETModel
                             {
                                 if (p)
                                 {
-                                    var v = (Vector2) p.gameObject.transform.position - (Vector2) vector0;
+                                    var v = (Vector2) p.gameObject.transform.position - vector0;
                                     if (v.magnitude < commonCfg.starPropDistance)
                                     {
                                         isConfilic = true;

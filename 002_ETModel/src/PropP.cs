@@ -134,11 +134,11 @@ namespace ETModel
                             this.rarityTypeArr[i].weight = levelConfig.rarityWeightArr[i];
                         }
                     }
-                    generatedRarityType = (EItemRarityType)this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
+                    generatedRarityType = this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
                 }
                 else
                 {
-                    generatedRarityType = (EItemRarityType)this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
+                    generatedRarityType = this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
                 }
                 // The reward is the rarity's integer enum value times the level energy ratio,
                 // rounded down: value 3 with ratio 1.5 gives 4.
@@ -174,7 +174,6 @@ namespace ETModel
                             break;
                     }
                     var mat = metPresetComp.GetPropMat(matIdx);
-                    bool isNotNull = mat;
                     spriteRenderer.material = mat;
                 }
                 return true;

@@ -37,7 +37,6 @@ namespace ETModel
         /// </summary>
         protected virtual void GetBonus()
         {
-            var rarityType = generatedRarityType;
             var playerEt = Game.UnitComponent.GetEntity<PlayerEt>();
             if (playerEt)
             {

@@ -151,11 +151,11 @@ namespace ETModel
                     {
                         this.rarityTypeArr[i].weight = levelConfig.rarityWeightArr[i];
                     }
-                    generatedRarityType =  (EItemRarityType)this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
+                    generatedRarityType =  this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
                 }
                 else
                 {
-                    generatedRarityType =  (EItemRarityType)this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
+                    generatedRarityType =  this.rarityTypeArr.WeightRandom(x => x.weight).rarityType;
                 }
                 // The reward is the rarity's integer enum value times the level energy ratio,
                 // rounded down: value 2 with ratio 2.4 gives 4.
@@ -188,7 +188,6 @@ namespace ETModel
                             break;
                     }
                     var mat = metPresetComp.GetPropMat(matIdx);
-                    bool isNotNull = mat;
                     spriteRenderer.material = mat;
                 }
                 return true;

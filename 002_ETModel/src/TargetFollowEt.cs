@@ -107,7 +107,7 @@ namespace ETModel
         {
             if (target)
             {
-                if (isFollowPlayer && isFollowPlayer)
+                if (isFollowPlayer)
                 {
                     // Position is assigned every frame, so while isFollowPlayer is true any DOMove
                     // on this transform is overwritten.

@@ -5,7 +5,7 @@ namespace ETModel
     /// <summary>
     /// Marker for fields and properties; it carries no data at all.
     /// </summary>
-    [AttributeUsageAttribute(AttributeTargets.Field | AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class TestFieldAttribute : Attribute
     {
         public TestFieldAttribute()

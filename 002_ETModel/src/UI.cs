@@ -113,28 +113,28 @@ namespace ETModel
 		/// </summary>
 		public K AddUiComponent<K>() where K : UIBaseComponent, new()
 		{
-			this.UiComponent = (UIBaseComponent)this.AddComponent<K>();
+			this.UiComponent = this.AddComponent<K>();
 			this.UiComponent.ui = this;
 			return (K)this.UiComponent;
 		}
 
 		public K AddUiComponent<K, P1>(P1 p1) where K : UIBaseComponent, new()
 		{
-			this.UiComponent = (UIBaseComponent)this.AddComponent<K, P1>(p1);
+			this.UiComponent = this.AddComponent<K, P1>(p1);
 			this.UiComponent.ui = this;
 			return (K)this.UiComponent;
 		}
 
 		public K AddUiComponent<K, P1, P2>(P1 p1, P2 p2) where K : UIBaseComponent, new()
 		{
-			this.UiComponent = (UIBaseComponent)this.AddComponent<K, P1, P2>(p1, p2);
+			this.UiComponent = this.AddComponent<K, P1, P2>(p1, p2);
 			this.UiComponent.ui = this;
 			return (K)this.UiComponent;
 		}
 
 		public K AddUiComponent<K, P1, P2, P3>(P1 p1, P2 p2, P3 p3) where K : UIBaseComponent, new()
 		{
-			this.UiComponent = (UIBaseComponent)this.AddComponent<K, P1, P2, P3>(p1, p2, p3);
+			this.UiComponent = this.AddComponent<K, P1, P2, P3>(p1, p2, p3);
 			this.UiComponent.ui = this;
 			return (K)this.UiComponent;
 		}

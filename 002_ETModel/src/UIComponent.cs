@@ -250,7 +250,7 @@ namespace ETModel
         }
 
 
-        [ObjectSystemAttribute]
+        [ObjectSystem]
         public class AwakeSys : AwakeSystem<UIComponent, Camera>
         {
             public override void Awake(UIComponent self, Camera mainCam)
