@@ -36,7 +36,7 @@ namespace ETModel
         public int count;
         public float lastHitTime;
         public PlayerWeaponEt CurWeapon => weaponEtList[curIndex];
-        public System.IDisposable cts;
+        public System.IDisposable fireTimeout;
         public bool bChangeWeaponLock;
 
         public bool bAnyWeaponTouched;
@@ -57,9 +57,9 @@ namespace ETModel
             {
                 instance = null;
             }
-            foreach (var var in weaponEtList)
+            foreach (var weaponEt in weaponEtList)
             {
-                var?.Dispose();
+                weaponEt?.Dispose();
             }
             weaponEtList.Clear();
             Game.DestroyUnityObject(lineRenderMat);
@@ -72,10 +72,10 @@ namespace ETModel
             hingeCol = null;
             inputBufferQ.Clear();
             inputBufferQ = null;
-            cts?.Dispose();
-            cts = null;
-            dis?.Dispose();
-            dis = null;
+            fireTimeout?.Dispose();
+            fireTimeout = null;
+            hitStarTimer?.Dispose();
+            hitStarTimer = null;
             bAnyWeaponTouched = true;
             base.Dispose();
 
@@ -140,7 +140,7 @@ namespace ETModel
 
 
             // AddTo(GameObject) ends this subscription when the rig's GameObject is destroyed.
-            hingeCol.gameObject.AddComponent<UniRx.Triggers.ObservableTrigger2DTrigger>().OnTriggerEnter2DAsObservable().Subscribe((x) => OnTriggerExit2D(x))
+            hingeCol.gameObject.AddComponent<UniRx.Triggers.ObservableTrigger2DTrigger>().OnTriggerEnter2DAsObservable().Subscribe((x) => OnTriggerEnter2D(x))
                 .AddTo(GameObject);
 
 
@@ -151,14 +151,14 @@ namespace ETModel
 
         }
 
-        private void OnTriggerExit2D(Collider2D col)
+        private void OnTriggerEnter2D(Collider2D col)
         {
         }
         public void OnGameLose()
         {
-            foreach (var var in weaponEtList)
+            foreach (var weaponEt in weaponEtList)
             {
-                var.OnDead();
+                weaponEt.OnDead();
             }
             hinge.gameObject.SetActive(false);
 
@@ -266,10 +266,10 @@ namespace ETModel
 
             // Integer division. For the 3000 passed in, 100 + 1500 = 1600 ms before the shot
             // counts as finished with no hit.
-            var atrueMillionSec = 100 + Mathf.FloorToInt(millionSec / 2);
+            var timeoutMillionSec = 100 + Mathf.FloorToInt(millionSec / 2);
             // Only one timeout at a time: a new shot cancels the previous timer.
-            this.cts?.Dispose();
-            cts = Observable.Timer(System.TimeSpan.FromMilliseconds(atrueMillionSec)).Subscribe((x) =>
+            this.fireTimeout?.Dispose();
+            fireTimeout = Observable.Timer(System.TimeSpan.FromMilliseconds(timeoutMillionSec)).Subscribe((x) =>
             { bAnyWeaponTouched = true; }).AddTo(this.GameObject);
             bAnyWeaponTouched = false;
             bfireWeaponTouched = false;
@@ -328,8 +328,8 @@ namespace ETModel
             if (hitstar)
             {
                 hitStarRecently = true;
-                dis?.Dispose();
-                dis = Observable.Timer(System.TimeSpan.FromSeconds(1)).Subscribe((_) =>
+                hitStarTimer?.Dispose();
+                hitStarTimer = Observable.Timer(System.TimeSpan.FromSeconds(1)).Subscribe((_) =>
                     {
                         hitStarRecently = false;
                     }).AddTo(this.GameObject);
@@ -378,26 +378,26 @@ namespace ETModel
 
             var timeOffset = Time.realtimeSinceStartup - lastHitTime;
 
-            var weapon = Game.UnitComponent.GetEntity<PlayerEt>();
+            var player = Game.UnitComponent.GetEntity<PlayerEt>();
             // A prop hit within 2 s of the last hit extends the combo. The value shown is
             // (combo-1)*10, e.g. combo 3 shows 20.
             if (timeOffset < 2f)
             {
-                weapon.playerUnitDt.comboCount++;
-                if (weapon.playerUnitDt.comboCount > weapon.playerUnitDt.maxComboCount)
+                player.playerUnitDt.comboCount++;
+                if (player.playerUnitDt.comboCount > player.playerUnitDt.maxComboCount)
                 {
-                    weapon.playerUnitDt.maxComboCount = weapon.playerUnitDt.comboCount;
+                    player.playerUnitDt.maxComboCount = player.playerUnitDt.comboCount;
                     Game.DelegateComponent.Fire(data, "OnMaxComboChange");
                 }
-                Game.DelegateComponent.Fire(weapon.playerUnitDt.comboCount, "OnQuickCombo");
-                weapon.thislevelEventStats.highQuickCombo =
-                    Mathf.Max(weapon.thislevelEventStats.highQuickCombo, weapon.playerUnitDt.comboCount);
+                Game.DelegateComponent.Fire(player.playerUnitDt.comboCount, "OnQuickCombo");
+                player.thislevelEventStats.highQuickCombo =
+                    Mathf.Max(player.thislevelEventStats.highQuickCombo, player.playerUnitDt.comboCount);
 
                 if (this)
                 {
                     weaponEtList[curIndex]?
                         .GetComponent<PlayerWeaponViewComponent>()?
-                        .ShowComboInfo(weapon.playerUnitDt.comboCount, Mathf.Max(0, (weapon.playerUnitDt.comboCount - 1) * 10), true, isFar)
+                        .ShowComboInfo(player.playerUnitDt.comboCount, Mathf.Max(0, (player.playerUnitDt.comboCount - 1) * 10), true, isFar)
                         .Coroutine();
                 }
 
@@ -408,12 +408,12 @@ namespace ETModel
                 {
                     weaponEtList[curIndex]?
                         .GetComponent<PlayerWeaponViewComponent>()?
-                        .ShowComboInfo(weapon.playerUnitDt.comboCount, Mathf.Max(0, (weapon.playerUnitDt.comboCount - 1) * 10), false, isFar)
+                        .ShowComboInfo(player.playerUnitDt.comboCount, Mathf.Max(0, (player.playerUnitDt.comboCount - 1) * 10), false, isFar)
                         .Coroutine();
                 }
 
             }
-            Game.Scene.GetComponent<AudioComponent>().PlayHitSound(weapon.playerUnitDt.comboCount);
+            Game.Scene.GetComponent<AudioComponent>().PlayHitSound(player.playerUnitDt.comboCount);
             // The offset was taken before this update, so the bonus check below still uses the gap
             // measured at hit time.
             lastHitTime = Time.realtimeSinceStartup;
@@ -425,15 +425,15 @@ namespace ETModel
             {
                 return;
             }
-            if (timeOffset < 2f && weapon.playerUnitDt.comboCount >= 1)
+            if (timeOffset < 2f && player.playerUnitDt.comboCount >= 1)
             {
                 // Bonus = max(0, b0 + b1*combo). With b0=5, b1=2 and combo 3 this is 11, added to
                 // each of the five totals.
-                weapon.playerUnitDt.enegyCollect += Mathf.Max(0, weapon.levelCfg.comboEnergyBonus[0] + weapon.levelCfg.comboEnergyBonus[1] * (weapon.playerUnitDt.comboCount));
-                weapon.playerUnitDt.levelScore += Mathf.Max(0, weapon.levelCfg.comboEnergyBonus[0] + weapon.levelCfg.comboEnergyBonus[1] * (weapon.playerUnitDt.comboCount));
-                weapon.playerUnitDt.curEnegy += Mathf.Max(0, weapon.levelCfg.comboEnergyBonus[0] + weapon.levelCfg.comboEnergyBonus[1] * (weapon.playerUnitDt.comboCount));
-                this.CurWeapon.unitData.totalComboScore += Mathf.Max(0, weapon.levelCfg.comboEnergyBonus[0] + weapon.levelCfg.comboEnergyBonus[1] * (weapon.playerUnitDt.comboCount));
-                weapon.playerUnitDt.addEnergyCache += Mathf.Max(0, weapon.levelCfg.comboEnergyBonus[0] + weapon.levelCfg.comboEnergyBonus[1] * (weapon.playerUnitDt.comboCount));
+                player.playerUnitDt.enegyCollect += Mathf.Max(0, player.levelCfg.comboEnergyBonus[0] + player.levelCfg.comboEnergyBonus[1] * (player.playerUnitDt.comboCount));
+                player.playerUnitDt.levelScore += Mathf.Max(0, player.levelCfg.comboEnergyBonus[0] + player.levelCfg.comboEnergyBonus[1] * (player.playerUnitDt.comboCount));
+                player.playerUnitDt.curEnegy += Mathf.Max(0, player.levelCfg.comboEnergyBonus[0] + player.levelCfg.comboEnergyBonus[1] * (player.playerUnitDt.comboCount));
+                this.CurWeapon.unitData.totalComboScore += Mathf.Max(0, player.levelCfg.comboEnergyBonus[0] + player.levelCfg.comboEnergyBonus[1] * (player.playerUnitDt.comboCount));
+                player.playerUnitDt.addEnergyCache += Mathf.Max(0, player.levelCfg.comboEnergyBonus[0] + player.levelCfg.comboEnergyBonus[1] * (player.playerUnitDt.comboCount));
                 // A far hit refreshes the weapon below, so it is not done twice.
                 if (!isFar)
                 {
@@ -443,11 +443,11 @@ namespace ETModel
             if (isFar)
             {
                 // Far hits add floor(propEnegyRatio) to the same five totals, e.g. 2.7 gives 2.
-                weapon.playerUnitDt.enegyCollect += Mathf.Max(0, Mathf.FloorToInt(1f * weapon.levelCfg.propEnegyRatio));
-                weapon.playerUnitDt.levelScore += Mathf.Max(0, Mathf.FloorToInt(1f * weapon.levelCfg.propEnegyRatio));
-                weapon.playerUnitDt.curEnegy += Mathf.Max(0, Mathf.FloorToInt(1f * weapon.levelCfg.propEnegyRatio));
-                this.CurWeapon.unitData.totalComboScore += Mathf.Max(0, Mathf.FloorToInt(1f * weapon.levelCfg.propEnegyRatio));
-                weapon.playerUnitDt.addEnergyCache += Mathf.Max(0, Mathf.FloorToInt(1f * weapon.levelCfg.propEnegyRatio));
+                player.playerUnitDt.enegyCollect += Mathf.Max(0, Mathf.FloorToInt(1f * player.levelCfg.propEnegyRatio));
+                player.playerUnitDt.levelScore += Mathf.Max(0, Mathf.FloorToInt(1f * player.levelCfg.propEnegyRatio));
+                player.playerUnitDt.curEnegy += Mathf.Max(0, Mathf.FloorToInt(1f * player.levelCfg.propEnegyRatio));
+                this.CurWeapon.unitData.totalComboScore += Mathf.Max(0, Mathf.FloorToInt(1f * player.levelCfg.propEnegyRatio));
+                player.playerUnitDt.addEnergyCache += Mathf.Max(0, Mathf.FloorToInt(1f * player.levelCfg.propEnegyRatio));
                 this.CurWeapon.OnWeaponUnitDataChange();
                 Game.DelegateComponent.FireAction("OnFarHit");
             }
@@ -457,8 +457,8 @@ namespace ETModel
             // from 0.
             if (panel)
             {
-                panel.PlayAddEnergyAnim(weapon.playerUnitDt.addEnergyCache);
-                weapon.playerUnitDt.addEnergyCache = 0;
+                panel.PlayAddEnergyAnim(player.playerUnitDt.addEnergyCache);
+                player.playerUnitDt.addEnergyCache = 0;
             }
         }
         /// <summary>
@@ -495,7 +495,7 @@ namespace ETModel
         }
 
         private bool hitStarRecently = false;
-        private System.IDisposable dis;
+        private System.IDisposable hitStarTimer;
         /// <summary>
         /// The current weapon becomes the Static, gravity-free anchor, and every other weapon gets
         /// gravityScale. curIndex wraps to 0 after the last weapon.

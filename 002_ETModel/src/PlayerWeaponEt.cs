@@ -26,7 +26,7 @@ namespace ETModel
         public WeaponUnitData unitData;
         public bool isLoseCantUseJoint;
         private Tween _scaleTween;
-        private IDisposable _asyncDis;
+        private IDisposable _scaleRestoreTimer;
         bool isOnFireWeapon = false;
 
         public override void Dispose()
@@ -41,8 +41,8 @@ namespace ETModel
             _playerEt = null;
             _scaleTween.Kill();
             _scaleTween = null;
-            _asyncDis?.Dispose();
-            _asyncDis = null;
+            _scaleRestoreTimer?.Dispose();
+            _scaleRestoreTimer = null;
             base.Dispose();
         }
 
@@ -74,7 +74,7 @@ namespace ETModel
             _playerEt = Game.UnitComponent.GetEntity<PlayerEt>();
             trigger = Array.Find(this.GameObject.GetComponentsInChildren<CircleCollider2D>(), x => x != col);
             GameObject.AddComponent<ObservableCollision2DTrigger>().OnCollisionEnter2DAsObservable().Subscribe(col => { this.OnCollisionEnter2D(col).Coroutine(); }).AddTo(GameObject);
-            this.GameObject.AddComponent<ObservableTrigger2DTrigger>().OnTriggerEnter2DAsObservable().Subscribe(collider => { this.OnTriggernEnter2D(collider).Coroutine(); }).AddTo(GameObject);
+            this.GameObject.AddComponent<ObservableTrigger2DTrigger>().OnTriggerEnter2DAsObservable().Subscribe(collider => { this.OnTriggerEnter2D(collider).Coroutine(); }).AddTo(GameObject);
             // Subscriptions are keyed by InstanceId, and Dispose removes them all with UnSubAll.
             Game.DelegateComponent.SubAcion(this.InstanceId, OnGameEnd, "OnBeforeGameEnd");
             Game.DelegateComponent.SubAcion(this.InstanceId, () => { isOnFireWeapon = true; }, "OnFireWeapon");
@@ -130,11 +130,11 @@ namespace ETModel
             }
         }
 
-        public async ETVoid OnTriggernEnter2D(Collider2D col)
+        public async ETVoid OnTriggerEnter2D(Collider2D col)
         {
             if (col.gameObject.CompareTag("BlackHole"))
             {
-                if (Game.Scene.GetComponent<GameProcessComponent>(out var componet))
+                if (Game.Scene.GetComponent<GameProcessComponent>(out var gameProcess))
                 {
                     var res = Game.AAComponent.Instantiate("Particle_ColorExplodeInBlackHole", this.GameObject.transform.position, Quaternion.identity, Parent.GameObject.transform);
                     // Runs once the effect is loaded. The weapon is hidden even if no particle
@@ -145,10 +145,10 @@ namespace ETModel
                         {
                             audio.TryPlay("BlackHoleHit");
                         }
-                        GameObject xx = x.Result;
-                        if (xx)
+                        GameObject particleGo = x.Result;
+                        if (particleGo)
                         {
-                            ParticleSystem ps = xx.GetComponent<ParticleSystem>();
+                            ParticleSystem ps = particleGo.GetComponent<ParticleSystem>();
                             if (ps)
                             {
                                 // The burst takes the weapon's _HdrColor, at alpha 0.8 for the
@@ -156,15 +156,15 @@ namespace ETModel
                                 Color hdrColor = GameObject.GetComponent<SpriteRenderer>().material.GetColor("_HdrColor");
                                 hdrColor.a = 0.8f;
                                 ps.startColor = hdrColor;
-                                Transform sub = xx.transform.Find("SubParticle");
+                                Transform sub = particleGo.transform.Find("SubParticle");
                                 if (sub)
                                 {
                                     hdrColor.a = 0.25f;
                                     sub.GetComponent<ParticleSystem>().startColor = hdrColor;
                                     sub.gameObject.SetActive(true);
                                 }
-                                xx.gameObject.transform.localScale = new Vector3(4, 4, 1);
-                                xx.gameObject.SetActive(true);
+                                particleGo.gameObject.transform.localScale = new Vector3(4, 4, 1);
+                                particleGo.gameObject.SetActive(true);
                             }
                         }
                         GameObject.SetActive(false);
@@ -177,7 +177,7 @@ namespace ETModel
                     Time.timeScale = 1;
                     // Waits in scaled time, which is why timeScale is set to 1 just before.
                     await UniTask.Delay(TimeSpan.FromSeconds(0.5f), ignoreTimeScale: false);
-                    componet.GameWinOrLose(false);
+                    gameProcess.GameWinOrLose(false);
                 }
             }
         }
@@ -265,10 +265,10 @@ namespace ETModel
 
                 Game.AAComponent.Instantiate("Particle_ColorExplode", prop.gameObject.transform.position, Quaternion.identity, prop.gameObject.transform).Completed += (AsyncOperationHandle<GameObject> x) =>
                 {
-                    GameObject xx = x.Result;
-                    if (xx)
+                    GameObject particleGo = x.Result;
+                    if (particleGo)
                     {
-                        ParticleSystem ps = xx.GetComponent<ParticleSystem>();
+                        ParticleSystem ps = particleGo.GetComponent<ParticleSystem>();
                         if (ps)
                         {
                             // Impact burst colors come from the prop, using the same alphas as the
@@ -276,15 +276,15 @@ namespace ETModel
                             Color hdrColor = prop.mainColor;
                             hdrColor.a = 0.8f;
                             ps.startColor = hdrColor;
-                            Transform sub = xx.transform.Find("SubParticle");
+                            Transform sub = particleGo.transform.Find("SubParticle");
                             if (sub)
                             {
                                 hdrColor.a = 0.25f;
                                 sub.GetComponent<ParticleSystem>().startColor = hdrColor;
                                 sub.gameObject.SetActive(true);
                             }
-                            xx.gameObject.transform.localScale = new Vector3(4, 4, 1);
-                            xx.gameObject.SetActive(true);
+                            particleGo.gameObject.transform.localScale = new Vector3(4, 4, 1);
+                            particleGo.gameObject.SetActive(true);
                         }
                     }
                 };
@@ -346,8 +346,8 @@ namespace ETModel
 
         public void OnHitStar()
         {
-            Canvas csv = this.GameObject.GetComponentInChildren<Canvas>();
-            if (csv)
+            Canvas canvas = this.GameObject.GetComponentInChildren<Canvas>();
+            if (canvas)
             {
                 // Kills the running tween first so two scale tweens never fight over the
                 // transform.
@@ -355,17 +355,17 @@ namespace ETModel
                 _scaleTween = this.GameObject.transform.DOScale(new Vector3(3, 3, 1), 1).SetEase(Ease.InBounce);
                 // The canvas local scale is halved while the body grows 3×. Restored to 0.01 when
                 // the timer fires.
-                csv.transform.localScale = Vector3.one * 0.005f;
+                canvas.transform.localScale = Vector3.one * 0.005f;
                 // A repeated pickup drops the pending restore, so the 15 seconds start over. AddTo
                 // ties the timer to this GameObject's lifetime.
-                _asyncDis?.Dispose();
-                _asyncDis = Observable.Timer(TimeSpan.FromSeconds(15)).Subscribe(_ =>
+                _scaleRestoreTimer?.Dispose();
+                _scaleRestoreTimer = Observable.Timer(TimeSpan.FromSeconds(15)).Subscribe(_ =>
                 {
                     _scaleTween?.Kill();
                     _scaleTween = this.GameObject.transform.DOScale(Vector3.one, 1).SetEase(Ease.InBounce);
-                    if (csv)
+                    if (canvas)
                     {
-                        csv.transform.localScale = Vector3.one * 0.01f;
+                        canvas.transform.localScale = Vector3.one * 0.01f;
                     }
                 }).AddTo(GameObject);
             }
@@ -394,24 +394,24 @@ namespace ETModel
             {
                 audio.TryPlay("BlackHoleHit");
             }
-            GameObject xx = x.Result;
-            if (xx)
+            GameObject particleGo = x.Result;
+            if (particleGo)
             {
-                ParticleSystem ps = xx.GetComponent<ParticleSystem>();
+                ParticleSystem ps = particleGo.GetComponent<ParticleSystem>();
                 if (ps)
                 {
                     Color hdrColor = GameObject.GetComponent<SpriteRenderer>().material.GetColor("_HdrColor");
                     hdrColor.a = 0.8f;
                     ps.startColor = hdrColor;
-                    Transform sub = xx.transform.Find("SubParticle");
+                    Transform sub = particleGo.transform.Find("SubParticle");
                     if (sub)
                     {
                         hdrColor.a = 0.25f;
                         sub.GetComponent<ParticleSystem>().startColor = hdrColor;
                         sub.gameObject.SetActive(true);
                     }
-                    xx.gameObject.transform.localScale = new Vector3(4, 4, 1);
-                    xx.gameObject.SetActive(true);
+                    particleGo.gameObject.transform.localScale = new Vector3(4, 4, 1);
+                    particleGo.gameObject.SetActive(true);
                 }
             }
             GameObject.SetActive(false);
@@ -419,14 +419,14 @@ namespace ETModel
 
         public async UniTask OnFireSecond(PlayerWeaponEt center)
         {
-            float temp = float.MaxValue;
+            float distanceToCenter = float.MaxValue;
             // Waits one physics step at a time until the weapon is within joint distance plus the
             // threshold of the center. Example: distance 3 and threshold 0.5 stop at 3.5 units or
             // closer.
-            while (this && temp > _playerUnitEt.data.distance + this._playerEt.playerUnitDt.fireSecondDistanceThreshold)
+            while (this && distanceToCenter > _playerUnitEt.data.distance + this._playerEt.playerUnitDt.fireSecondDistanceThreshold)
             {
-                temp = (this.GameObject.transform.position - center.GameObject.transform.position).magnitude;
-                if (temp <= _playerUnitEt.data.distance + _playerEt.playerUnitDt.fireSecondDistanceThreshold)
+                distanceToCenter = (this.GameObject.transform.position - center.GameObject.transform.position).magnitude;
+                if (distanceToCenter <= _playerUnitEt.data.distance + _playerEt.playerUnitDt.fireSecondDistanceThreshold)
                 {
                     break;
                 }
@@ -436,16 +436,16 @@ namespace ETModel
 
         public async UniTask OnFireThird(PlayerWeaponEt center)
         {
-            float temp = float.MaxValue;
+            float distanceToCenter = float.MaxValue;
             // Cleared before the loop so an OnFireWeapon event from an earlier shot cannot skip
             // this wait. A new event, or coming within distance + 0.1 of the center, ends it.
             isOnFireWeapon = false;
-            while (!isOnFireWeapon && this && temp > _playerUnitEt.data.distance + 0.1f)
+            while (!isOnFireWeapon && this && distanceToCenter > _playerUnitEt.data.distance + 0.1f)
             {
                 if (!isOnFireWeapon)
                 {
-                    temp = (this.GameObject.transform.position - center.GameObject.transform.position).magnitude;
-                    if (temp <= _playerUnitEt.data.distance + 0.1f)
+                    distanceToCenter = (this.GameObject.transform.position - center.GameObject.transform.position).magnitude;
+                    if (distanceToCenter <= _playerUnitEt.data.distance + 0.1f)
                     {
                         break;
                     }
