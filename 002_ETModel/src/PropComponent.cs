@@ -228,11 +228,11 @@ namespace ETModel
 
             if (fragSet!=null)
             {
-                foreach (var gameObject in fragSet)
+                foreach (var frag in fragSet)
                 {
-                    if (gameObject.gameObject)
+                    if (frag.gameObject)
                     {
-                        Game.Destroy(gameObject.gameObject);
+                        Game.Destroy(frag.gameObject);
                     }
                 }
             }
@@ -311,12 +311,12 @@ namespace ETModel
             }
             Log.DebugRed("PropComponent::OnGameStart");
             //首次加载关卡
-            var playerCfg = Game.UnitComponent.GetEntity<PlayerEt>().levelCfg;
-            if (playerCfg!=null)
+            var levelCfg = Game.UnitComponent.GetEntity<PlayerEt>().levelCfg;
+            if (levelCfg!=null)
             {
                 // Runs without being awaited. Line drawing is enabled below while the level is
                 // still being built.
-                Generate(playerCfg).Coroutine();
+                Generate(levelCfg).Coroutine();
             }
             else
             {
@@ -377,24 +377,24 @@ namespace ETModel
                 {
                     var modifyCoordY = i * 100 - 50 + UnityEngine.Random.Range(-40, 40);
                     const int maxErrorCount = 5;
-                    var if0 = 0;
+                    var retryCount = 0;
                     // A y is rejected above -15 or below lastPos.y + 15. For i ≥ 1 the first
                     // formula always gives a positive y, so retries use -i*100-50±40 instead.
                     // After 5 failed retries the last value is used anyway. With lastPos.y = -430
                     // and i = 4, the target is -450±40 against a floor of -415.
-                    while (if0 < maxErrorCount && (modifyCoordY < lastPos.y + 15 || modifyCoordY > -15))
+                    while (retryCount < maxErrorCount && (modifyCoordY < lastPos.y + 15 || modifyCoordY > -15))
                     {
                         
-                        if0++;
+                        retryCount++;
                         modifyCoordY = i * -100 - 50 + UnityEngine.Random.Range(-40, 40);
                         await UniTask.DelayFrame(1);
                     }
 
                     // Stars sit at z = 250, with x in [-38, 38).
-                    var vector0 = new Vector3(UnityEngine.Random.Range(-38f, 38f),
+                    var starPos = new Vector3(UnityEngine.Random.Range(-38f, 38f),
                         modifyCoordY, 250);
                     var star = await Game.AAComponent
-                        .Instantiate("Item_Star", vector0, Quaternion.identity).ToEtTask();
+                        .Instantiate("Item_Star", starPos, Quaternion.identity).ToEtTask();
                     starSet.Add(star.GetComponent<Stars>());
                 }
                 // The count is read 10 frames later. It reflects propPSet at that moment, after
@@ -465,9 +465,9 @@ namespace ETModel
                             Log.Error($"无法找到fragmentTypeindex为: {fragmentTypeindex} 对应的配置");
                         }
 
-                        var config = UnityEngine.Random.Range(0, configs.Length);
+                        var configIndex = UnityEngine.Random.Range(0, configs.Length);
 
-                        var cfgItem = configs[config] as LevelFragmentConfig;
+                        var cfgItem = configs[configIndex] as LevelFragmentConfig;
                         // The piece's origin is placed at the current bottom edge.
                         var startPos = new Vector2(0, lastPos.y);
                         var handle = Game.AAComponent.Instantiate("Assets/Prefabs/LevelFragment/"+cfgItem.prefabShortPath+".prefab", startPos,Quaternion.identity);
@@ -697,18 +697,18 @@ namespace ETModel
                     var commonCfg = playerEt.commonCfg;
                     var isConfilic = true;
                     var testTime = 0;
-                    var vector0 = Vector2.zero;
+                    var starPos = Vector2.zero;
                     var rot = Quaternion.Euler(0,0,UnityEngine.Random.Range(0,360));
 
                     while (isConfilic || testTime < 8)
                     {
                         testTime++;
                         isConfilic = false;
-                        vector0 = GetStarPos();
+                        starPos = GetStarPos();
                         
                         foreach (var f in starsArr)
                         {
-                            var vec = (Vector2)f.gameObject.transform.position - vector0;
+                            var vec = (Vector2)f.gameObject.transform.position - starPos;
                             if (vec.magnitude < commonCfg.starStarDistance)
                             {
                                 isConfilic = true;
@@ -722,7 +722,7 @@ namespace ETModel
                             {
                                 if (p)
                                 {
-                                    var v = (Vector2) p.gameObject.transform.position - vector0;
+                                    var v = (Vector2) p.gameObject.transform.position - starPos;
                                     if (v.magnitude < commonCfg.starPropDistance)
                                     {
                                         isConfilic = true;
@@ -733,23 +733,23 @@ namespace ETModel
                         }
                     }
 
-                    var star = await Game.AAComponent.Instantiate("Item_Star", vector0,rot).ToEtTask();
+                    var star = await Game.AAComponent.Instantiate("Item_Star", starPos,rot).ToEtTask();
                     starSet.Add(star.GetComponent<Stars>());
                 }
             }
 
             Vector2 GetStarPos()
             {
-                var playerEt0 = Game.UnitComponent.GetEntity<PlayerEt>();
-                if (playerEt0)
+                var playerEt = Game.UnitComponent.GetEntity<PlayerEt>();
+                if (playerEt)
                 {
                     //范围为生成初的右方的星星范围以上的部分的 x 和 y
-                    var distance = playerEt0.commonCfg;
+                    var commonCfg = playerEt.commonCfg;
                     // y falls between the level's bottom edge and 0, and x keeps 2 units clear of
                     // each side of levelWidth.
-                    var distanceV = UnityEngine.Random.Range(lastPos.y, 0);
+                    var posY = UnityEngine.Random.Range(lastPos.y, 0);
 
-                    return new Vector2(UnityEngine.Random.Range(-distance.levelWidth/2+2, distance.levelWidth/2-2), distanceV);
+                    return new Vector2(UnityEngine.Random.Range(-commonCfg.levelWidth/2+2, commonCfg.levelWidth/2-2), posY);
                 }
                 else
                 {
@@ -848,23 +848,23 @@ namespace ETModel
                 var particle = x.Result;
                 if (particle)
                 {
-                    var sy = particle.GetComponent<ParticleSystem>();
-                    if (sy)
+                    var ps = particle.GetComponent<ParticleSystem>();
+                    if (ps)
                     {
                         // The burst takes the pickup's colour: alpha 0.8 for the main particle and
                         // 0.25 for SubParticle, scaled 4×.
                         var color = prop.mainColor;
                         color.a = 0.8f;
-                        sy.startColor = color;    
+                        ps.startColor = color;    
                         
-                        var sy2 = particle.transform.Find("SubParticle");
-                        if (sy2)
+                        var sub = particle.transform.Find("SubParticle");
+                        if (sub)
                         {
                             color.a = 0.25f;
-                            sy2.GetComponent<ParticleSystem>().startColor = color;
+                            sub.GetComponent<ParticleSystem>().startColor = color;
                         }
                         particle.gameObject.transform.localScale = new Vector3(4f,4f,1);
-                        sy2.gameObject.SetActive(true);
+                        sub.gameObject.SetActive(true);
                         particle.gameObject.SetActive(true);
                     }
                 }
@@ -910,7 +910,7 @@ namespace ETModel
         
         public int counter = 100;
         [Obsolete("", true)]
-        public void GenerateRandomlyTest(int count, int ii)
+        public void GenerateRandomlyTest(int count, int intensity)
         {
             lastPos = PlayerUnitEt.instance.CurWeapon.GameObject.transform.position;
             lastPos.x = 0;
@@ -919,7 +919,7 @@ namespace ETModel
                 var step = UnityEngine.Random.Range(16, 30);
                 //随机角度
                 var randomValue = UnityEngine.Random.Range(0f, 1f);
-                var angle0 = 1f - MathfHelper.Root(1f - randomValue, ii);
+                var angle0 = 1f - MathfHelper.Root(1f - randomValue, intensity);
                 var randomSign = UnityEngine.Random.Range(0, 4);
                 float angle = 0;
                 switch (randomSign)
