@@ -154,12 +154,12 @@ namespace ETModel
 
             if (playerEt)
             {
-                string str1 = await Game.Scene.GetComponent<LocalizationComponent>().ExcelIDGetLocalizedString(12, LocalEditorHelperType.RuntimeString);
+                string highComboFormat = await Game.Scene.GetComponent<LocalizationComponent>().ExcelIDGetLocalizedString(12, LocalEditorHelperType.RuntimeString);
 
                 PlayerUnitEt playerUnitEt = Game.UnitComponent.GetEntity<PlayerUnitEt>();
 
                 int maxCombo = playerEt.playerUnitDt.maxComboCount;
-                mHighComboText.text = string.Format(str1, maxCombo);
+                mHighComboText.text = string.Format(highComboFormat, maxCombo);
                 mHighComboText.GetComponent<Animator>()?.Play("Show");
                 await UniTask.Delay(TimeSpan.FromSeconds(0.33f), delayTiming: PlayerLoopTiming.FixedUpdate);
 
@@ -190,13 +190,13 @@ namespace ETModel
 
             if (playerEt)
             {
-                string str1 = await Game.Scene.GetComponent<LocalizationComponent>().ExcelIDGetLocalizedString(12, LocalEditorHelperType.RuntimeString);
+                string highComboFormat = await Game.Scene.GetComponent<LocalizationComponent>().ExcelIDGetLocalizedString(12, LocalEditorHelperType.RuntimeString);
 
                 PlayerUnitEt playerUnitEt = Game.UnitComponent.GetEntity<PlayerUnitEt>();
 
                 int maxCombo = playerEt.playerUnitDt.maxComboCount;
 
-                mHighComboText.text = string.Format(str1, maxCombo);
+                mHighComboText.text = string.Format(highComboFormat, maxCombo);
 
                 mHighComboText.GetComponent<Animator>()?.Play("Show");
                 await UniTask.Delay(TimeSpan.FromSeconds(0.33f), delayTiming: PlayerLoopTiming.FixedUpdate);
@@ -253,7 +253,7 @@ namespace ETModel
         }
 
         [ObjectSystem]
-        private class UpdateSyS : UpdateSystem<EndGamePanel>
+        private class UpdateSys : UpdateSystem<EndGamePanel>
         {
             public override void Update(EndGamePanel self)
             {

@@ -101,9 +101,9 @@ namespace ETModel
         {
             // Binding needs a canvas registered for this layer. Otherwise no triggers are added
             // and taps do nothing.
-            if (Game.UIComponent.layersDict.TryGetValue((int)layer, out GameObject canvasOBj))
+            if (Game.UIComponent.layersDict.TryGetValue((int)layer, out GameObject canvasObj))
             {
-                canvas = canvasOBj.GetComponent<Canvas>();
+                canvas = canvasObj.GetComponent<Canvas>();
 
                 inputImg.gameObject.AddComponent<ObservablePointerDownTrigger>()
                                 .OnPointerDownAsObservable().Subscribe(async x =>

@@ -25,9 +25,9 @@ namespace ETModel
             return LayerMask.NameToLayer(name);
         }
 
-        public static string GetLayerStr(int name)
+        public static string GetLayerStr(int layer)
         {
-            return LayerMask.LayerToName(name);
+            return LayerMask.LayerToName(layer);
         }
     }
 }

@@ -83,13 +83,13 @@ namespace ETModel
                     // The hint is spawned under the panel parent's parent, outside this panel's
                     // own hierarchy, so Dispose destroys it explicitly.
                     var param = new InstantiationParameters(this.Parent.GameObject.transform.parent, false);
-                    var att = await Game.AAComponent.Instantiate("UI_Tutorial", param, true).ToEtTask();
+                    var tutorialGo = await Game.AAComponent.Instantiate("UI_Tutorial", param, true).ToEtTask();
                     if (!this)
                     {
-                        Game.Destroy(att);
+                        Game.Destroy(tutorialGo);
                         return;
                     }
-                    ui_TutorialAnim = att.GetComponent<UI_TutorialAnim>();
+                    ui_TutorialAnim = tutorialGo.GetComponent<UI_TutorialAnim>();
                     (ui_TutorialAnim.transform as RectTransform).anchoredPosition = (pUnit.CurWeapon.GameObject.transform.position + new Vector3(-100, 0, 0));
                     ui_TutorialAnim?.PlayAnim();
                     // Subscribed only after the hint exists, so pointer-down always has something
@@ -310,20 +310,20 @@ namespace ETModel
         public void OnPointerUp(PointerEventData pData)
         {
         }
-        public void OnEnegyChange(PlayerUnitData enegy)
+        public void OnEnegyChange(PlayerUnitData dt)
         {
             // An energy change only animates after the threshold counter reaches 5. The counter is
             // then reset to 0.
-            if (enegy.enegyThreshold >= 5)
+            if (dt.enegyThreshold >= 5)
             {
-                Game.Scene.GetComponent<AudioComponent>()?.PlayEnegySliderSound(enegy.curEnegy / enegy.maxEnegy);
-                this.lastEnegyAmountForTween = enegy.curEnegy;
+                Game.Scene.GetComponent<AudioComponent>()?.PlayEnegySliderSound(dt.curEnegy / dt.maxEnegy);
+                this.lastEnegyAmountForTween = dt.curEnegy;
                 this.isPlayingTween2 = true;
-                enegy.enegyThreshold = 0;
+                dt.enegyThreshold = 0;
                 this._valuetween2?.Kill();
                 // OnKill clears the flag when this tween is replaced or finishes under DOTween's
                 // default auto-kill, which lets direct slider assignment resume.
-                this._valuetween2 = this.mStarSlider.DOValue(enegy.curEnegy / enegy.maxEnegy, 0.17f).SetEase(Ease.InFlash).OnKill(() =>
+                this._valuetween2 = this.mStarSlider.DOValue(dt.curEnegy / dt.maxEnegy, 0.17f).SetEase(Ease.InFlash).OnKill(() =>
                 {
                     this.isPlayingTween2 = false;
                 });
@@ -336,7 +336,7 @@ namespace ETModel
                 // fight the tween.
                 if (!this.isPlayingTween2)
                 {
-                    this.mStarSlider.value = enegy.curEnegy / enegy.maxEnegy;
+                    this.mStarSlider.value = dt.curEnegy / dt.maxEnegy;
                 }
             }
 

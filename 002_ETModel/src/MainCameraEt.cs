@@ -53,7 +53,7 @@ namespace ETModel
 			InjectHelper.Inject(this, go.transform);
 			_cmVcam1.Follow = camTarget;
 			frameQ = new Queue<int>(8);
-			Game.DelegateComponent.Sub<CameraOffsetData>(InstanceId, jf, EventIdType.OnValueChange);
+			Game.DelegateComponent.Sub<CameraOffsetData>(InstanceId, OnCameraOffsetChange, EventIdType.OnValueChange);
 			Game.DelegateComponent.SubAcion(InstanceId, OnGameStart, EventIdType.OnGameStart);
 			Game.DelegateComponent.SubAcion(InstanceId, OnGotoMenu, EventIdType.OnGotoMenu);
 			Game.DelegateComponent.SubAcion(InstanceId, OnBeforeWinOrLose, EventIdType.OnBeforeWinOrLose);
@@ -99,7 +99,7 @@ namespace ETModel
 		private int frame;
 		private float timer;
 		private Queue<int> frameQ;
-		private void jf(CameraOffsetData x)
+		private void OnCameraOffsetChange(CameraOffsetData x)
 		{
 			// Only applied after the start zoom finishes, so it does not fight that tween. An
 			// offset of length 10 gives a size of 41.

@@ -156,8 +156,8 @@ namespace ETModel
                     float val = Random.Range(rndAngleRange.x, rndAngleRange.y);
                     transform.rotation = Quaternion.Euler(0, 0, val);
                 }
-                var metPresetComp = Game.Scene.GetComponent<PropMatPresetComponent>();
-                if (metPresetComp)
+                var matPresetComp = Game.Scene.GetComponent<PropMatPresetComponent>();
+                if (matPresetComp)
                 {
                     // Each rarity maps to a preset slot; slot 0 is never requested here.
                     var matIdx = 0;
@@ -173,7 +173,7 @@ namespace ETModel
                             matIdx = 1;
                             break;
                     }
-                    var mat = metPresetComp.GetPropMat(matIdx);
+                    var mat = matPresetComp.GetPropMat(matIdx);
                     spriteRenderer.material = mat;
                 }
                 return true;

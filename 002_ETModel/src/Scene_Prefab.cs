@@ -37,10 +37,10 @@ namespace ETModel
             Texture2D texture2D = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
             texture2D.ReadPixels(rect,0, 0);
             texture2D.Apply();
-            string dir = Application.streamingAssetsPath + $"/ScreenShot_{screenCounter}.png";
+            string path = Application.streamingAssetsPath + $"/ScreenShot_{screenCounter}.png";
             screenCounter++;
             byte[] bytes = texture2D.EncodeToPNG();
-            File.WriteAllBytes(dir, bytes);
+            File.WriteAllBytes(path, bytes);
             return texture2D;
         }
 
@@ -48,8 +48,8 @@ namespace ETModel
         public void CapruerScreen()
         {
             // Reuses the current screenCounter without advancing it.
-            string dir = Application.streamingAssetsPath + $"/ScreenShot_{screenCounter}.png";
-            ScreenCapture.CaptureScreenshot(dir);
+            string path = Application.streamingAssetsPath + $"/ScreenShot_{screenCounter}.png";
+            ScreenCapture.CaptureScreenshot(path);
         }
     }
 }

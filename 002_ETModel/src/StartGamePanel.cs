@@ -155,8 +155,8 @@ namespace ETModel
 		            {
 			            // The star count is saved per level, e.g. level 3 reads "sCount_3". The
 			            // animator needs a "StarGroup_n" state for every count that can be stored.
-			            int _starCount = saver.LoadInt($"sCount_{pl.playerDt.levelThis}");
-			            starPopAnim.Play($"StarGroup_{_starCount}");
+			            int starCount = saver.LoadInt($"sCount_{pl.playerDt.levelThis}");
+			            starPopAnim.Play($"StarGroup_{starCount}");
 		            }
 		            
 		            
@@ -191,8 +191,8 @@ namespace ETModel
 					            // changes.
 					            if (saver)
 					            {
-						            int _starCount = saver.LoadInt($"sCount_{pl.playerDt.levelThis}");
-						            starPopAnim.Play($"StarGroup_{_starCount}");
+						            int starCount = saver.LoadInt($"sCount_{pl.playerDt.levelThis}");
+						            starPopAnim.Play($"StarGroup_{starCount}");
 					            }
 					            
 					            
@@ -230,8 +230,8 @@ namespace ETModel
 					            
 					            if (saver)
 					            {
-						            int _starCount = saver.LoadInt($"sCount_{pl.playerDt.levelThis}");
-						            starPopAnim.Play($"StarGroup_{_starCount}");
+						            int starCount = saver.LoadInt($"sCount_{pl.playerDt.levelThis}");
+						            starPopAnim.Play($"StarGroup_{starCount}");
 					            }
 					            
 					            //点击效果

@@ -124,8 +124,8 @@ namespace ETModel
                 {
                     var bundleGameObject = await Game.AAComponent.InstantiateDontDestroy(key ?? "").ToEtTask();
                     ui = ComponentFactory.Create<UI, string, GameObject>(uiType, bundleGameObject);
-                    var ComponentHellper = ui.AddUiComponent<K, EWindowLayer>(layer);
-                    ComponentHellper.defaultLayer = layer;
+                    var window = ui.AddUiComponent<K, EWindowLayer>(layer);
+                    window.defaultLayer = layer;
                     // Registered only after the component is added, so a failed load leaves
                     // nothing in the cache.
                     uiDict.Add(uiType, ui);
