@@ -33,17 +33,17 @@ namespace ETModel
 		}
 		public void AddNewCol(float width, float height)
 		{
-            Vector2[] _offsets = new Vector2[4];
+            Vector2[] points = new Vector2[4];
             height = Mathf.Abs(height);
 			// Height is floored at 60. With 80 × 80 the points are x = ±40, bottom −75 and top
 			// fixed at 200.
 			height = Mathf.Max(60, height);
 			Vector2 offset = new Vector2(0, 0);
-			_offsets[0] = offset + new Vector2(width / 2, 200);
-			_offsets[1] = offset + new Vector2(width / 2, -height / 2 - 35);
-			_offsets[2] = offset + new Vector2(-width / 2, -height / 2 -35);
-			_offsets[3] = offset + new Vector2(-width / 2, 200);
-			pCol.points = _offsets;
+			points[0] = offset + new Vector2(width / 2, 200);
+			points[1] = offset + new Vector2(width / 2, -height / 2 - 35);
+			points[2] = offset + new Vector2(-width / 2, -height / 2 -35);
+			points[3] = offset + new Vector2(-width / 2, 200);
+			pCol.points = points;
 			// The shape is passed again after its points change so the confiner rebuilds its
 			// cached path.
 			Game.UnitComponent.GetEntity<MainCameraEt>().SetBoudingShape(pCol);

@@ -13,13 +13,13 @@ namespace ETModel
     public class DelegateComponent : EtComponent
     {
         public readonly Dictionary<(string, long), Dictionary<long, Delegate>> eveDict = new Dictionary<(string, long), Dictionary<long, Delegate>>();
-        public readonly Dictionary<(string, long), Dictionary<long, Action>> eveDict2 = new Dictionary<(string, long), Dictionary<long, Action>>();
+        public readonly Dictionary<(string, long), Dictionary<long, Action>> actionEveDict = new Dictionary<(string, long), Dictionary<long, Action>>();
         public readonly Dictionary<long, HashSet<(string, long)>> keysDict = new Dictionary<long, HashSet<(string, long)>>();
 
         public override void Dispose()
         {
             eveDict.Clear();
-            eveDict2.Clear();
+            actionEveDict.Clear();
             keysDict.Clear();
             base.Dispose();
         }
@@ -110,12 +110,12 @@ namespace ETModel
                         }
                     }
 
-                    if (eveDict2.TryGetValue(key, out var dict2))
+                    if (actionEveDict.TryGetValue(key, out var actionDict))
                     {
-                        dict2.Remove(compId);
-                        if (dict2.Count == 0)
+                        actionDict.Remove(compId);
+                        if (actionDict.Count == 0)
                         {
-                            eveDict2.Remove(key);
+                            actionEveDict.Remove(key);
                         }
                     }
                 }
@@ -160,14 +160,14 @@ namespace ETModel
             }
 
             // Parameterless keys are used as given, without a type prefix.
-            if (eveDict2.TryGetValue((key, targerId), out var dictionary))
+            if (actionEveDict.TryGetValue((key, targerId), out var dictionary))
             {
                 dictionary.Add(compId, action);
             }
             else
             {
                 dictionary = new Dictionary<long, Action> {{compId, action}};
-                eveDict2.Add((key, targerId), dictionary);
+                actionEveDict.Add((key, targerId), dictionary);
             }
 
             if (keysDict.TryGetValue(compId, out var set))
@@ -189,12 +189,12 @@ namespace ETModel
                 targerId = 0;
             }
 
-            if (eveDict2.TryGetValue((key, targerId), out var dict))
+            if (actionEveDict.TryGetValue((key, targerId), out var dict))
             {
                 dict.Remove(compId);
                 if (dict.Count == 0)
                 {
-                    eveDict2.Remove((key, targerId));
+                    actionEveDict.Remove((key, targerId));
                 }
             }
             else
@@ -219,7 +219,7 @@ namespace ETModel
                 targerId = 0;
             }
 
-            if (eveDict2.TryGetValue((key, targerId), out var dict))
+            if (actionEveDict.TryGetValue((key, targerId), out var dict))
             {
                 foreach (var action in dict.Values)
                 {

@@ -61,7 +61,6 @@ namespace ETModel
         {
             get
             {
-                Material mat     = spriteRenderer.material;
                 var      hdrMask = Color.black;
                 switch (generatedRarityType)
                 {

@@ -88,7 +88,6 @@ namespace ETModel
         {
             get
             {
-                Material mat     = spriteRenderer.material;
                 var      hdrMask = Color.black;
                 switch (generatedRarityType)
                 {
