@@ -228,13 +228,13 @@ namespace ETModel
                 if (curIndex % 2 == 0)
                 {
                     float ang = Vector2.SignedAngle(Vector2.right, -weaponBias.normalized);
-                    hingeCol.transform.rotation = Quaternion.AngleAxis((ang),
+                    hingeCol.transform.rotation = Quaternion.AngleAxis(ang,
                         new Vector3(0f, 0f, 1f));
                 }
                 else
                 {
                     float ang = Vector2.SignedAngle(Vector2.right, weaponBias.normalized);
-                    hingeCol.transform.rotation = Quaternion.AngleAxis((ang),
+                    hingeCol.transform.rotation = Quaternion.AngleAxis(ang,
                         new Vector3(0f, 0f, 1f));
                 }
             }
