@@ -22,6 +22,13 @@ namespace Tests
             Run("click mTapArea", "wait 1.5s");
         }
 
+        /// <summary>Two taps, each landing the fired weapon on the next prop: Group0's, then Group1's.</summary>
+        protected void HitFirstTwoProps()
+        {
+            Run("down inputImg", "wait 0.1s", "collide weapon2 Group0/Prop", "wait 0.5s",
+                "down inputImg", "wait 0.1s", "collide weapon1 Group1/Prop", "wait 0.5s");
+        }
+
         protected static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     }
 
@@ -104,8 +111,7 @@ namespace Tests
         public void Star_pays_a_bonus_grows_the_weapon_and_spares_the_combo()
         {
             StartLevel();
-            Run("down inputImg", "wait 0.1s", "collide weapon2 Group0/Prop", "wait 0.5s",
-                "down inputImg", "wait 0.1s", "collide weapon1 Group1/Prop", "wait 0.5s");
+            HitFirstTwoProps();
             Assert.Equal(1, Player.playerUnitDt.comboCount);
             int energy = Player.playerUnitDt.enegyCollect;
             GameObject star = Host.GameHost.Find("Item_Star(Clone)");
@@ -220,8 +226,7 @@ namespace Tests
         public void Black_hole_swallows_props_and_trims_the_chain()
         {
             StartLevel();
-            Run("down inputImg", "wait 0.1s", "collide weapon2 Group0/Prop", "wait 0.5s",
-                "down inputImg", "wait 0.1s", "collide weapon1 Group1/Prop", "wait 0.5s");
+            HitFirstTwoProps();
             PropPBase first = Props.propPLastSet.First.Value, loose = GameObject.Find("Group2/Prop").GetComponent<PropPBase>();
             Assert.Single(Props.lineList);
 
